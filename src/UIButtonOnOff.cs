@@ -1,0 +1,54 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+/// <summary>
+/// Sets the button sprite every frame to On or Off to match isOn.
+/// </summary>
+[RequireComponent(typeof(Button))]
+public class UIButtonOnOff : MonoBehaviour {
+    public Sprite On;
+    public Sprite Off;
+
+    bool m_isOn;
+    Button m_button;
+
+    public bool interactable
+    {
+        get { return m_button.interactable; }
+        set { m_button.interactable = value; }
+    }
+
+    public bool isOn
+    {
+        get { return m_isOn; }
+        set
+        {
+			// m_button is fetched only here, so isOn must be set before Update or interactable
+			// run.
+			if(m_button == null)
+			{
+				m_button = GetComponent<Button>();
+			}
+            m_isOn = value;
+		}
+    }
+
+    public void Invert()
+    {
+        // Flips the state without fetching the button.
+        m_isOn = !m_isOn;
+    }
+
+    void Update()
+    {
+        if(m_isOn && m_button.image.sprite != On)
+        {
+            m_button.image.sprite = On;
+        }
+        else if (!m_isOn && m_button.image.sprite !=  Off)
+        {
+            m_button.image.sprite = Off;
+        }
+    }
+}
