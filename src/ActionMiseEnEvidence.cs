@@ -100,8 +100,8 @@ public class ActionMiseEnEvidence : ActionCYRAVIK
                 {
                     if (Blink)
                     {
-                        // Flashing only starts while the current activity is still Waiting.
-                        if (MissionScript.Instance.ActualActivity.m_status == VEVHActivity.Status.Waiting)
+                        // Flashing only starts while the current activity still waits to be done.
+                        if (MissionScript.Instance.ActualActivity.m_status == VEVHActivity.Status.NonCommencee)
                         {
                             _highlighter.FlashingOn(_flashingStartColor, _flashingEndColor, FlashingFrequency);
                             m_blinkAlready = true;

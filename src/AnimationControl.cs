@@ -63,7 +63,7 @@ public class AnimationControl : StateMachineBehaviour
                 m_timer_active = false;
                 if (ActionCYRAVIK.ActivityValid != null)
                 {
-                    ActionCYRAVIK.AnimationIsEnding();
+                    ActionCYRAVIK.AnimationIsEnding.Invoke();
                 }
 				if(m_cameraUse != string.Empty)
 				{

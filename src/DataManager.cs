@@ -94,7 +94,7 @@ public static class DataManager
 
   static void Ready()
   {
-    if(SettingsManager.Instance.sourceType == SettingsManager.SourceType.Local)
+    if(SettingsManager.Instance.sourceType == SettingsManager.SourceType.DataManager)
       SettingsManager.Instance.ReadSetting();
 	  // nextState must be set before the download completes, or this throws.
 	  GameManager.Instance.SetState(nextState.GetType());

@@ -53,7 +53,7 @@ public class GUIChargement : UIWindow
     /// </summary>
     public void Show(string texte, Style style)
     {
-        if (windowState != WindowState.Show)
+        if (windowState != WindowState.Open)
         {
             _style = style;
             textValue.text = "0%";

@@ -30,7 +30,7 @@ public class GUIChoix : UIWindow
     {
         text.text = message;
         m_choixCallback = choixCallback;
-		if(windowState != WindowState.Show)
+		if(windowState != WindowState.Open)
         {
             gameObject.SetActive(true);
             base.Show();

@@ -57,7 +57,7 @@ public class GUIInformation : UIWindow
 
     public override void Show()
     {
-        if (windowState != WindowState.Show)
+        if (windowState != WindowState.Open)
         {
             gameObject.SetActive(true);
             base.Show();

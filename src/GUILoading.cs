@@ -41,7 +41,7 @@ public class GUILoading : UIWindow
 
 	public override void Show()
 	{
-		if(windowState != WindowState.Show)
+		if(windowState != WindowState.Open)
 		{
 			gameObject.SetActive(true);
 			base.Show();

@@ -134,7 +134,7 @@ public class GUIManager : MonoBehaviour {
 			texts.Add(TextManager.GetText(id, id));
 		}
 		
-		Instance.GetGUI<PopUpScript>().SetPopUpUIList(texts);
+		Instance.GetGUI<PopUpScript>().SetPopUpUIList(texts, false);
 		Instance.GetGUI<PopUpScript>().Show();
 		Instance.GetGUI<PopUpScript>().AffichPassButton();
 	}

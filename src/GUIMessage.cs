@@ -64,7 +64,7 @@ public class GUIMessage : UIWindow
 	/// </summary>
 	public override void Show()
 	{
-		if(windowState != WindowState.Show)
+		if(windowState != WindowState.Open)
         {
             gameObject.SetActive(true);
             base.Show();

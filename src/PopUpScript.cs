@@ -92,7 +92,7 @@ public class PopUpScript : UIWindow {
 
     }
     public override void Show() {
-        if (!(windowState == WindowState.Opened)) {
+        if (!(windowState == WindowState.Open)) {
             panelTransform.gameObject.SetActive(true);
             base.Show();
         }
@@ -198,9 +198,9 @@ public class PopUpScript : UIWindow {
 
         if ((ActionCYRAVIK.closePopup != null)) {
             if (m_objet != null) {
-                ActionCYRAVIK.closePopup(m_objet.name);
+                ActionCYRAVIK.closePopup.Invoke(m_objet.name);
             } else {
-                ActionCYRAVIK.closePopup("UI");
+                ActionCYRAVIK.closePopup.Invoke("UI");
             }
         }
         YesButton.SetActive(false);
@@ -218,9 +218,9 @@ public class PopUpScript : UIWindow {
         Hide();
         if ((ActionCYRAVIK.closePopup != null)) {
             if (m_objet != null) {
-                ActionCYRAVIK.closePopup(m_objet.name);
+                ActionCYRAVIK.closePopup.Invoke(m_objet.name);
             } else {
-                ActionCYRAVIK.closePopup("UI");
+                ActionCYRAVIK.closePopup.Invoke("UI");
             }
         }
         YesButton.SetActive(false);

@@ -66,7 +66,7 @@ public class RadialMenuManager : UIWindow
         // SetData.
         this.Reset();
         this.ConstructMenu(this._allMenuData);
-        if (this.windowState == UIWindow.WindowState.Show)
+        if (this.windowState == UIWindow.WindowState.Open)
             return;
         this.gameObject.SetActive(true);
         base.Show();

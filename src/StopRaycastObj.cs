@@ -24,7 +24,7 @@ public class StopRaycastObj : UIWindow {
 
     }
     public override void Show() {
-        if (!(windowState == WindowState.Opened)) {
+        if (!(windowState == WindowState.Open)) {
             panelTransform.gameObject.SetActive(true);
             base.Show();
         }

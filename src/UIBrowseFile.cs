@@ -59,7 +59,7 @@ public class UIBrowseFile : UIWindow {
 
     public override void Show()
     {
-        if (windowState != WindowState.Show)
+        if (windowState != WindowState.Open)
         {
             gameObject.SetActive(true);
             base.Show();

@@ -161,7 +161,7 @@ public class UIMissionReview : UIWindow {
 
     }
     public override void Show() {
-        if (!(windowState == WindowState.Opened)) {
+        if (!(windowState == WindowState.Open)) {
 
             UIPanelTransform.gameObject.SetActive(true);
             base.Show();

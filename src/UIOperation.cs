@@ -24,7 +24,7 @@ public class UIOperation : UIWindow {
 
     }
     public override void Show() {
-        if (!(windowState == WindowState.Opened)) {
+        if (!(windowState == WindowState.Open)) {
             UIPanelTransform.gameObject.SetActive(true);
             base.Show();
         }

@@ -49,7 +49,7 @@ public class VEVHOperation
         // The static event may have no subscribers.
         if (ActionCYRAVIK.newOperation != null)
         {
-            ActionCYRAVIK.newOperation();
+            ActionCYRAVIK.newOperation.Invoke();
         }
     }
 
@@ -72,7 +72,7 @@ public class VEVHOperation
 
                 if (ActionCYRAVIK.ActivityValid != null)
                 {
-                    ActionCYRAVIK.ActivityValid();
+                    ActionCYRAVIK.ActivityValid.Invoke();
                 }
 
             }
