@@ -62,6 +62,8 @@ public class VEVHActivity
 
         if (MissionScript.Instance.m_ActualMode != MissionScript.GameMode.Challenge)
         {
+            // Kept before the activity ends, so the reward and the operation's check see it.
+            if (m_firstStatus == Status.NonCommencee) { m_firstStatus = m_status; }
             if (_newStatus == Status.Valid)
             {
                 EndActivity();
