@@ -23,6 +23,8 @@ public class ActionInstallSceneConfig : ActionCYRAVIK
     public override void Init(XmlElement xmlElement)
     {
         base.Init(xmlElement);
+        SceneConfigName = xmlElement.GetAttribute("sceneConfigName");
+        gameObjectId = xmlElement.GetAttribute("gameObjectId");
 
         // Data is required and encoded as name@id pairs joined by '|', e.g. "a@1|b@2" gives two
         // entries; an empty string logs one error and adds nothing.

@@ -135,8 +135,8 @@ public class GUIManager : MonoBehaviour {
 		}
 		
 		Instance.GetGUI<PopUpScript>().SetPopUpUIList(texts, false);
-		Instance.GetGUI<PopUpScript>().Show();
 		Instance.GetGUI<PopUpScript>().AffichPassButton();
+		Instance.GetGUI<PopUpScript>().LunchUI();
 	}
 	
 	private RaycastHit GetRaycastGameObject()

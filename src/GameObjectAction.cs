@@ -278,7 +278,7 @@ public class GameObjectAction : MonoBehaviour, IPointerEnterHandler, IPointerExi
   public void OnPointerEnter(PointerEventData eventData)
   {
     _isOver = true;
-    _pointerState = PointerState.Enter;
+    _pointerState = PointerState.Exit;
     if (action.Declencheurs.Contains(ActionCYRAVIK.TypeDeclencheur.mouseEnter))
       ExecuteAction();
     if (action.Interrupteurs.Contains(ActionCYRAVIK.TypeDeclencheur.mouseEnter))

@@ -100,7 +100,7 @@ public class PopUpScript : UIWindow {
 
     /// <summary>
     /// DeleteActivitiesStatus also resets the pass flag. A flag set before this call is lost. A
-    /// flag set after it only affects the last page when reached through NextButtonAction.
+    /// flag set after it takes effect once LunchUI runs again or NextButtonAction reaches the last page.
     /// </summary>
     public void SetPopUpUIList(List<string> _popUpTextList, bool _affichAct, List<string> _actToaaffich = null) {
         DeleteActivitiesStatus();
@@ -154,6 +154,8 @@ public class PopUpScript : UIWindow {
         if (!NextButton.activeSelf) {
             NextButton.SetActive(true);
             EndButton.SetActive(false);
+            YesButton.SetActive(false);
+            NoButton.SetActive(false);
         }
         if (m_actualtextId == 0) {
             PreviousButton.SetActive(false);
@@ -350,6 +352,7 @@ public class PopUpScript : UIWindow {
     /// Hide runs first, so a Show made by the callback is not undone here.
     /// </summary>
     public void popupConfirm(bool ok) {
+        PopUpConfirm.SetActive(false);
         Hide();
         if (ok) {
             if (m_callbackConfirm != null)
@@ -394,7 +397,8 @@ public class PopUpScript : UIWindow {
         }
 
         PopUpImage_Image.preserveAspect = true;
-        
+        Show();
+
         if (_time != 0) {
             StartCoroutine(ShowImage(_time));
         } else {
@@ -403,7 +407,6 @@ public class PopUpScript : UIWindow {
         PopUpText.SetActive(false);
         this.PopUpEndReport.SetActive(false);
         PopUpAvatar.SetActive(false);
-        Show();
     }
     /// <summary>
     /// After the wait the text panel comes back but the avatar stays hidden.

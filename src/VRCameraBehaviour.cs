@@ -93,6 +93,7 @@ public class VRCameraBehaviour : MonoBehaviour
     void OnDisable()
     {
         DestroyCamera();
+        current = null;
     }
 
     void DestroyCamera()
