@@ -106,6 +106,8 @@ public static class Game
         Ui("SpecificCamera", Canvas).AddComponent<UISpecificCamera>();
         var fade = Ui("Fade", Canvas).AddComponent<Fade>();
         fade.fadeImage = Ui("Image", fade.transform, typeof(Image)).GetComponent<Image>();
+        fade.fadeImage.color = Color.clear;
+        fade.fadeImage.gameObject.SetActive(false);
 
         Transform launcher = Ui("Launcher", null, typeof(Canvas)).transform;
         Loading = Ui("LoadingPanel", launcher).AddComponent<PanelLoadDatas>();
