@@ -19,12 +19,7 @@ public static class CrossPlatformInputManager
         public void Update(float value) { this.value = value; }
     }
 
-    public static bool AxisExists(string name) { return s_axes.ContainsKey(name); }
-    public static bool ButtonExists(string name) { return s_buttons.ContainsKey(name); }
-
     public static void RegisterVirtualAxis(VirtualAxis axis) { s_axes[axis.name] = axis; }
-    public static void UnRegisterVirtualAxis(string name) { s_axes.Remove(name); }
-    public static void UnRegisterVirtualButton(string name) { s_buttons.Remove(name); }
 
     /// <summary>The registered virtual axis of that name, null when there is none.</summary>
     public static VirtualAxis VirtualAxisReference(string name)

@@ -23,6 +23,4 @@ public class INIParser
         KeyDataCollection keys = m_data.Sections[section];
         return keys.ContainsKey(key) ? keys[key] : defaultValue;
     }
-
-    public void Close() { m_data = null; }
 }

@@ -6,17 +6,12 @@ namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f, angularSpeed = 120f, acceleration = 8f, stoppingDistance, radius = 0.5f, height = 2f;
-        public bool autoBraking = true, updatePosition = true, updateRotation = true;
+        public float speed = 3.5f, stoppingDistance;
         Vector3 m_destination, m_direction;
         bool m_hasPath, m_stopped;
 
         public bool hasPath { get { return m_hasPath; } }
         public bool pathPending { get { return false; } }
-        public bool isStopped { get { return m_stopped; } set { m_stopped = value; } }
-        public bool isOnNavMesh { get { return isActiveAndEnabled; } }
-        public Vector3 destination { get { return m_hasPath ? m_destination : transform.position; } set { SetDestination(value); } }
-        public Vector3 nextPosition { get { return transform.position; } }
 
         public bool SetDestination(Vector3 target)
         {
@@ -25,10 +20,7 @@ namespace UnityEngine.AI
             m_hasPath = true;
             return true;
         }
-        public void ResetPath() { m_hasPath = false; }
         public void Stop() { m_stopped = true; }
-        public void Resume() { m_stopped = false; }
-        public bool Warp(Vector3 newPosition) { transform.position = newPosition; m_hasPath = false; return true; }
 
         // Disabling takes the agent off the (absent) mesh: path and stop are dropped.
         void OnDisable() { m_hasPath = false; m_stopped = false; }

@@ -18,7 +18,6 @@ namespace UnityEngine
         public float defaultFloat;
         public int defaultInt;
         public bool defaultBool;
-        public int nameHash { get { return Animator.StringToHash(name); } }
     }
 
     /// <summary>A state of a controller: entered when the bool <see cref="parameter"/> turns true.</summary>
@@ -55,7 +54,6 @@ namespace UnityEngine
         public float length { get; internal set; }
         public float normalizedTime { get; internal set; }
         public float speed { get; internal set; }
-        public int shortNameHash { get { return Animator.StringToHash(m_name ?? ""); } }
         /// <summary>"Grounded" or "Base Layer.Grounded".</summary>
         public bool IsName(string name) { return m_name != null && (name == m_name || name == "Base Layer." + m_name); }
     }
@@ -81,10 +79,7 @@ namespace UnityEngine
         public float speed = 1f;
         public bool applyRootMotion { get { return m_ApplyRootMotion; } set { m_ApplyRootMotion = value; } }
         public Quaternion rootRotation { get { return transform.rotation; } }
-        public Vector3 rootPosition { get { return transform.position; } }
         public Vector3 deltaPosition { get { return Vector3.zero; } }
-        public Quaternion deltaRotation { get { return Quaternion.identity; } }
-        public int layerCount { get { return 1; } }
 
         /// <summary>Assigning a controller resets the parameters and the state.</summary>
         public RuntimeAnimatorController runtimeAnimatorController
@@ -92,8 +87,6 @@ namespace UnityEngine
             get { return m_Controller; }
             set { m_Controller = value; m_isBuilt = false; Build(); }
         }
-
-        public static int StringToHash(string name) { unchecked { int h = 23; foreach (char c in name) h = h * 31 + c; return h; } }
 
         /// <summary>Back to the controller's parameters at their defaults, in its default state, each
         /// state with its own copies of the behaviours.</summary>
@@ -146,7 +139,6 @@ namespace UnityEngine
                 return m_order.Select(n => new AnimatorControllerParameter { name = n, type = m_params[n].type, defaultBool = m_params[n].b, defaultFloat = m_params[n].f, defaultInt = (int)m_params[n].f }).ToArray();
             }
         }
-        public int parameterCount { get { Build(); return m_order.Count; } }
 
         static bool IsBool(Param p) { return p.type == AnimatorControllerParameterType.Bool || p.type == AnimatorControllerParameterType.Trigger; }
         public bool GetBool(string name) { Param p = Get(name, 0, false); return p != null && p.b; }
@@ -157,8 +149,6 @@ namespace UnityEngine
             if (value && !p.b) p.rose = true;
             p.b = value;
         }
-        public void SetTrigger(string name) { Param p = Get(name, AnimatorControllerParameterType.Trigger, true); if (p != null && IsBool(p)) { p.rose |= !p.b; p.b = true; } }
-        public void ResetTrigger(string name) { Param p = Get(name, AnimatorControllerParameterType.Trigger, false); if (p != null && IsBool(p)) p.b = false; }
         public float GetFloat(string name) { Param p = Get(name, 0, false); return p != null ? p.f : 0f; }
         public void SetFloat(string name, float value)
         {
@@ -172,8 +162,6 @@ namespace UnityEngine
             if (p != null && p.type == AnimatorControllerParameterType.Float)
                 p.f = dampTime > 0f ? Mathf.SmoothDamp(p.f, value, ref p.velocity, dampTime, float.PositiveInfinity, deltaTime) : value;
         }
-        public int GetInteger(string name) { Param p = Get(name, 0, false); return p != null ? (int)p.f : 0; }
-        public void SetInteger(string name, int value) { Param p = Get(name, AnimatorControllerParameterType.Int, true); if (p != null && p.type == AnimatorControllerParameterType.Int) p.f = value; }
 
         AnimatorStateInfo Info(State s)
         {

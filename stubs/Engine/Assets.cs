@@ -10,7 +10,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] m_bytes;
-        public TextAsset() : this(string.Empty) { }
         public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? string.Empty); }
         internal TextAsset(byte[] bytes, string name) { m_bytes = bytes; this.name = name; }
         public string text
@@ -24,7 +23,7 @@ namespace UnityEngine
         public byte[] bytes { get { return m_bytes; } }
     }
 
-    public enum TextureFormat { Alpha8 = 1, ARGB4444, RGB24, RGBA32, ARGB32 }
+    public enum TextureFormat { ARGB32 }
 
     public class Texture : Object
     {
@@ -116,9 +115,6 @@ namespace UnityEngine
 
     public sealed class MovieTexture : Texture
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 
     /// <summary>A bundle holds named assets; the stand-in's bundles are built by the host part.</summary>
@@ -131,8 +127,6 @@ namespace UnityEngine
             Object o;
             return m_assets.TryGetValue(assetName, out o) && type.IsInstanceOfType(o) ? o : null;
         }
-        public T LoadAsset<T>(string assetName) where T : Object { return (T)LoadAsset(assetName, typeof(T)); }
         public string[] GetAllAssetNames() { return new List<string>(m_assets.Keys).ToArray(); }
-        public void Unload(bool unloadAllLoadedObjects) { m_assets.Clear(); }
     }
 }

@@ -8,8 +8,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour, IFixedStep
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f;
-        public bool loop, mute, playOnAwake = true;
+        public float pitch = 1f;
+        public bool loop, playOnAwake = true;
         float m_time;
         bool m_playing, m_paused;
 
@@ -22,7 +22,6 @@ namespace UnityEngine
         public void Pause() { if (m_playing) { m_playing = false; m_paused = true; } }
         public void UnPause() { if (m_paused) { m_paused = false; m_playing = clip != null; } }
         public void Stop() { m_playing = m_paused = false; m_time = 0f; }
-        public void PlayOneShot(AudioClip oneShot) { }
 
         void OnEnable() { if (playOnAwake && clip != null) Play(); }
         void OnDisable() { Stop(); }
@@ -44,10 +43,8 @@ namespace UnityEngine.Audio
     public class AudioMixer : Object
     {
         readonly Dictionary<string, float> m_values = new Dictionary<string, float>();
-        public AudioMixer() { }
         public AudioMixer(string name) { this.name = name; }
         public bool SetFloat(string name, float value) { m_values[name] = value; return true; }
         public bool GetFloat(string name, out float value) { return m_values.TryGetValue(name, out value); }
-        public bool ClearFloat(string name) { return m_values.Remove(name); }
     }
 }

@@ -7,16 +7,12 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
+        public float fieldOfView = 60f, nearClipPlane = 0.3f;
 
         /// <summary>Enabled cameras on active objects.</summary>
         public static Camera[] allCameras { get { return Host.s_components.OfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray(); } }
-        public static int allCamerasCount { get { return allCameras.Length; } }
-        public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
 
         public float aspect { get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
 
         /// <summary>A ray from the near plane through a screen point (pixels, origin bottom left).</summary>
         public Ray ScreenPointToRay(Vector3 position)

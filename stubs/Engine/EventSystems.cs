@@ -30,27 +30,17 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        readonly EventSystem m_system;
-        public BaseEventData(EventSystem eventSystem) { m_system = eventSystem; }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
-        public GameObject selectedObject
-        {
-            get { return m_system ? m_system.currentSelectedGameObject : null; }
-            set { if (m_system) m_system.SetSelectedGameObject(value, this); }
-        }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum InputButton { Left = 0 }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position, delta, pressPosition;
+        public Vector2 position;
         public int clickCount, pointerId;
-        public float clickTime;
         public InputButton button;
-        public GameObject pointerEnter, pointerPress;
-        public RaycastResult pointerCurrentRaycast;
+        public GameObject pointerEnter;
     }
 
     public struct RaycastResult
@@ -58,11 +48,9 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject;
         public float distance;
         public float index;
-        public int depth, sortingOrder;
+        public int depth;
         public Vector3 worldPosition;
         public Vector2 screenPosition;
-        public bool isValid { get { return gameObject != null; } }
-        public void Clear() { this = default(RaycastResult); }
         public override string ToString() { return "Name: " + gameObject + "\nDistance: " + distance + "\nIndex: " + index + "\nDepth: " + depth; }
     }
 

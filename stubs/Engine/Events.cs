@@ -19,8 +19,6 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate call) { if (call != null) m_calls.Add(call); }
         protected void Remove(Delegate call) { int i = m_calls.LastIndexOf(call); if (i >= 0) m_calls.RemoveAt(i); }
-        public void RemoveAllListeners() { m_calls.Clear(); }
-        public int GetPersistentEventCount() { return m_calls.Count; }
 
         protected void Call(params object[] args)
         {

@@ -176,7 +176,6 @@ namespace UnityEngine
             Time.s_deltaTime = frameTime * Time.timeScale;
             Time.s_unscaledDeltaTime = frameTime;
             Time.s_time += Time.s_deltaTime;
-            Time.s_unscaledTime += frameTime;
             Time.s_frameCount++;
             Input.BeginFrame();
 
@@ -296,7 +295,6 @@ namespace UnityEngine
         public virtual bool isDone { get; internal set; }
         public virtual float progress { get; internal set; }
         public virtual bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Complete() { progress = 1f; isDone = true; if (completed != null) completed(this); }
     }
@@ -305,13 +303,12 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour m_owner;
         readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
-        internal readonly IEnumerator Root;
         object m_wait;
         float m_until;
         int m_frame;
         internal bool m_done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { m_owner = owner; Root = routine; m_stack.Push(routine); }
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { m_owner = owner; m_stack.Push(routine); }
 
         internal void Stop() { m_done = true; m_stack.Clear(); }
 

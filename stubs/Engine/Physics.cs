@@ -13,8 +13,7 @@ namespace UnityEngine
     public enum RigidbodyConstraints
     {
         None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        FreezeRotation = 112, FreezeAll = 126
     }
 
     [Serializable]
@@ -24,16 +23,8 @@ namespace UnityEngine
         static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 
         public int value { get { return m_Mask; } set { m_Mask = value; } }
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int mask) { return new LayerMask { m_Mask = mask }; }
         public static int NameToLayer(string layerName) { int i = Array.IndexOf(s_names, layerName); return string.IsNullOrEmpty(layerName) ? -1 : i; }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < s_names.Length ? s_names[layer] : ""; }
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-            return mask;
-        }
     }
 
     public class Collider : Component
@@ -93,24 +84,20 @@ namespace UnityEngine
         public float distance;
         public Collider collider { get { return m_Collider; } }
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-        public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
     }
 
     /// <summary>Integrates its velocity (and the forces added) into the transform each frame.</summary>
     public class Rigidbody : Component, IFixedStep
     {
-        public Vector3 velocity, angularVelocity;
-        public float mass = 1f, drag, angularDrag = 0.05f;
-        public bool useGravity = true, isKinematic;
+        public Vector3 velocity;
+        public float mass = 1f;
+        public bool isKinematic;
         public RigidbodyConstraints constraints;
         Vector3 m_force;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
         public void AddForce(Vector3 force) { m_force += force; }
-        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-        public void MovePosition(Vector3 p) { position = p; }
-        public void MoveRotation(Quaternion r) { rotation = r; }
 
         void IFixedStep.FixedStep(float dt)
         {
@@ -127,7 +114,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+        public const int DefaultRaycastLayers = -5, AllLayers = -1;
         static readonly Vector3 s_defaultGravity = new Vector3(0, -9.81f, 0);
         public static Vector3 gravity = s_defaultGravity;
         public static bool queriesHitTriggers = true;
@@ -180,18 +167,11 @@ namespace UnityEngine
 
         static bool First(RaycastHit[] hits, out RaycastHit hit) { hit = hits.Length > 0 ? hits[0] : new RaycastHit(); return hits.Length > 0; }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Inf, int layerMask = Def, QueryTriggerInteraction q = Use) { return Cast(new Ray(origin, direction), 0, maxDistance, layerMask, q).Length > 0; }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Inf, int layerMask = Def, QueryTriggerInteraction q = Use) { return First(Cast(new Ray(origin, direction), 0, maxDistance, layerMask, q), out hitInfo); }
-        public static bool Raycast(Ray ray, float maxDistance = Inf, int layerMask = Def, QueryTriggerInteraction q = Use) { return Cast(ray, 0, maxDistance, layerMask, q).Length > 0; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Inf, int layerMask = Def, QueryTriggerInteraction q = Use) { return First(Cast(ray, 0, maxDistance, layerMask, q), out hitInfo); }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Inf, int layerMask = Def, QueryTriggerInteraction q = Use) { return Cast(ray, 0, maxDistance, layerMask, q); }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Inf, int layerMask = Def, QueryTriggerInteraction q = Use) { return Cast(new Ray(origin, direction), 0, maxDistance, layerMask, q); }
 
         public static bool SphereCast(Ray ray, float radius, float maxDistance = Inf, int layerMask = Def, QueryTriggerInteraction q = Use) { return Cast(ray, radius, maxDistance, layerMask, q).Length > 0; }
-        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = Inf, int layerMask = Def, QueryTriggerInteraction q = Use) { return First(Cast(ray, radius, maxDistance, layerMask, q), out hitInfo); }
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Inf, int layerMask = Def, QueryTriggerInteraction q = Use) { return First(Cast(new Ray(origin, direction), radius, maxDistance, layerMask, q), out hitInfo); }
         public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = Inf, int layerMask = Def, QueryTriggerInteraction q = Use) { return Cast(ray, radius, maxDistance, layerMask, q); }
-        public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Inf, int layerMask = Def, QueryTriggerInteraction q = Use) { return Cast(new Ray(origin, direction), radius, maxDistance, layerMask, q); }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction q = Use)
         {

@@ -10,29 +10,22 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static float s_deltaTime, s_unscaledDeltaTime, s_time, s_unscaledTime;
+        internal static float s_deltaTime, s_unscaledDeltaTime, s_time;
         internal static int s_frameCount;
         public static float deltaTime { get { return s_deltaTime; } }
         public static float unscaledDeltaTime { get { return s_unscaledDeltaTime; } }
         public static float time { get { return s_time; } }
-        public static float unscaledTime { get { return s_unscaledTime; } }
-        public static float realtimeSinceStartup { get { return s_unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return s_time; } }
-        public static int frameCount { get { return s_frameCount; } }
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
-        internal static void Reset() { s_deltaTime = s_unscaledDeltaTime = s_time = s_unscaledTime = 0; s_frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f; }
+        internal static void Reset() { s_deltaTime = s_unscaledDeltaTime = s_time = 0; s_frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position, deltaPosition;
         public TouchPhase phase;
-        public float deltaTime;
-        public int tapCount;
     }
 
     public static class Input
@@ -53,16 +46,8 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return s_mouse; } }
         public static bool GetKey(KeyCode key) { return s_keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
-        public static bool anyKey { get { return s_keys.Count > 0; } }
-        public static bool anyKeyDown { get { return s_keysDown.Count > 0; } }
         public static float GetAxis(string axisName) { float v; return s_axes.TryGetValue(axisName, out v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
         public static bool GetButton(string buttonName) { return s_buttons.Contains(buttonName); }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static int touchCount { get { return Host.touches.Count; } }
-        public static Touch GetTouch(int index) { return Host.touches[index]; }
-        public static Touch[] touches { get { return Host.touches.ToArray(); } }
     }
 
     public static class Screen
@@ -76,16 +61,14 @@ namespace UnityEngine
         internal static void Reset() { s_width = 1280; s_height = 720; fullScreen = false; sleepTimeout = 0; }
     }
 
-    public enum UserAuthorization { WebCam = 1, Microphone = 2 }
+    public enum UserAuthorization { Microphone = 2 }
 
     public static class Application
     {
         internal static string s_dataPath = Path.Combine(Path.GetTempPath(), "engine-data");
         internal static readonly HashSet<UserAuthorization> s_authorized = new HashSet<UserAuthorization>();
         public static string dataPath { get { return s_dataPath; } }
-        public static string persistentDataPath { get { return s_dataPath; } }
         public static int targetFrameRate { get; set; }
-        public static bool isPlaying { get { return true; } }
         /// <summary>Recorded for the host part: Quit was asked.</summary>
         public static bool quitRequested { get; private set; }
         public static void Quit() { quitRequested = true; }
@@ -101,8 +84,8 @@ namespace UnityEngine
         internal static void Reset() { quitRequested = false; s_authorized.Clear(); targetFrameRate = 0; }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorLockMode { None, Locked }
+    public enum CursorMode { Auto }
 
     public static class Cursor
     {
@@ -115,20 +98,15 @@ namespace UnityEngine
         internal static void Reset() { lockState = CursorLockMode.None; visible = true; texture = null; hotSpot = Vector2.zero; }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-
-    public interface ILogger { void LogError(string tag, object message); void Log(string tag, object message); void LogWarning(string tag, object message); }
+    public interface ILogger { void LogError(string tag, object message); }
 
     public static class Debug
     {
         sealed class Logger : ILogger
         {
             public void LogError(string tag, object message) { Write("Error", tag + ": " + message); }
-            public void Log(string tag, object message) { Write("Log", tag + ": " + message); }
-            public void LogWarning(string tag, object message) { Write("Warning", tag + ": " + message); }
         }
         public static readonly ILogger logger = new Logger();
-        public static ILogger unityLogger { get { return logger; } }
 
         static void Write(string kind, string text)
         {
@@ -137,23 +115,15 @@ namespace UnityEngine
             if (Host.EchoLogs) Console.WriteLine(line);
         }
         public static void Log(object message) { Write("Log", Convert.ToString(message)); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Write("Warning", Convert.ToString(message)); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write("Error", Convert.ToString(message)); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Write("Exception", exception.ToString()); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public static class Gizmos
     {
-        public static Color color { get; set; }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 
     /// <summary>Kept in a file under a host-set folder, so a choice survives a restart.</summary>
@@ -180,11 +150,6 @@ namespace UnityEngine
         }
         public static string GetString(string key, string defaultValue = "") { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
-        public static int GetInt(string key, int defaultValue = 0) { int v; return int.TryParse(GetString(key, null), out v) ? v : defaultValue; }
-        public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {
             Directory.CreateDirectory(s_folder);
@@ -200,10 +165,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
@@ -211,18 +174,12 @@ namespace UnityEngine
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-        Mouse0 = 323, Mouse1, Mouse2
+        Tab = 9,
+        RightShift = 303, LeftShift
     }
 }
 

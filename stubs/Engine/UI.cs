@@ -10,20 +10,14 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera;
-        public RenderMode renderMode;
-        public int sortingOrder;
-        public float scaleFactor = 1f;
     }
 
     public sealed class CanvasGroup : Behaviour
     {
-        public float alpha = 1f;
         public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
 
         /// <summary>Whether the enabled groups on the object and its parents (up to one ignoring its
@@ -46,11 +40,8 @@ namespace UnityEngine
     public class Font : Object
     {
         internal static readonly Font s_default = new Font("Arial");
-        public Font() { }
         public Font(string name) { this.name = name; }
         internal static int Advance(int size) { return Mathf.RoundToInt((size > 0 ? size : 14) * 0.6f); }
-        public bool HasCharacter(char c) { return true; }
-        public bool GetCharacterInfo(char ch, out CharacterInfo info) { return GetCharacterInfo(ch, out info, 0); }
         public bool GetCharacterInfo(char ch, out CharacterInfo info, int size)
         {
             info = new CharacterInfo { index = ch, size = size, advance = Advance(size) };
@@ -76,10 +67,6 @@ namespace UnityEngine
             int advance = Font.Advance(settings.fontSize);
             return (str ?? "").Split('\n').Max(line => line.TrimEnd('\r').Length) * advance;
         }
-        public float GetPreferredHeight(string str, TextGenerationSettings settings)
-        {
-            return (str ?? "").Split('\n').Length * Mathf.Round((settings.fontSize > 0 ? settings.fontSize : 14) * 1.15f);
-        }
     }
 
     /// <summary>Records the properties a layout drives (an editor matter): nothing to keep here.</summary>
@@ -99,15 +86,11 @@ namespace UnityEngine.UI
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
         public virtual Texture mainTexture { get { return null; } }
-        public virtual void SetAllDirty() { }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField] bool m_Maskable = true;
-        public bool maskable { get { return m_Maskable; } set { m_Maskable = value; } }
     }
 
     public class Text : MaskableGraphic
@@ -126,7 +109,6 @@ namespace UnityEngine.UI
             return new TextGenerationSettings { font = font, fontSize = fontSize, color = color, generationExtents = extents, scaleFactor = 1f, richText = true };
         }
         public virtual float preferredWidth { get { return cachedTextGenerator.GetPreferredWidth(m_Text, GetGenerationSettings(Vector2.zero)); } }
-        public virtual float preferredHeight { get { return cachedTextGenerator.GetPreferredHeight(m_Text, GetGenerationSettings(Vector2.zero)); } }
         public override Texture mainTexture { get { return null; } }
     }
 
@@ -144,7 +126,6 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         [SerializeField] Texture m_Texture;
-        public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
         public override Texture mainTexture { get { return m_Texture; } }
     }
 
@@ -154,7 +135,6 @@ namespace UnityEngine.UI
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public Graphic targetGraphic { get { return m_TargetGraphic ? m_TargetGraphic : GetComponent<Graphic>(); } set { m_TargetGraphic = value; } }
         public Image image { get { return m_TargetGraphic as Image ?? GetComponent<Image>(); } set { m_TargetGraphic = value; } }
 
         /// <summary>Interactable, and no enabled CanvasGroup above forbids it.</summary>
@@ -257,8 +237,6 @@ namespace UnityEngine.UI
         IEnumerable<Toggle> Toggles() { return FindObjectsOfType<Toggle>().Where(t => t.group == this && t.IsActive()); }
         public void NotifyToggleOn(Toggle toggle) { foreach (Toggle t in Toggles()) if (t != toggle) t.isOn = false; }
         public bool AnyTogglesOn() { return Toggles().Any(t => t.isOn); }
-        public IEnumerable<Toggle> ActiveToggles() { return Toggles().Where(t => t.isOn); }
-        public void SetAllTogglesOff() { bool saved = allowSwitchOff; allowSwitchOff = true; foreach (Toggle t in Toggles()) t.isOn = false; allowSwitchOff = saved; }
     }
 
     public class Dropdown : Selectable, IPointerClickHandler
@@ -267,10 +245,8 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public Sprite image;
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
 
@@ -296,7 +272,6 @@ namespace UnityEngine.UI
 
         public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
         public void AddOptions(List<string> texts) { foreach (string t in texts) m_Options.Add(new OptionData(t)); RefreshShownValue(); }
-        public void AddOptions(List<OptionData> list) { m_Options.AddRange(list); RefreshShownValue(); }
         public void RefreshShownValue()
         {
             if (captionText) captionText.text = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text ?? "" : "";
@@ -350,25 +325,15 @@ namespace UnityEngine.UI
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         [SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
-        [SerializeField] bool m_WholeNumbers;
         public SliderEvent onValueChanged = new SliderEvent();
 
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
-        /// <summary>Clamped to [minValue, maxValue] (rounded with wholeNumbers); raises onValueChanged when it changes.</summary>
-        public float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value, true); } }
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
-        public void SetValueWithoutNotify(float v) { Set(v, false); }
+        /// <summary>Clamped to [minValue, maxValue]; raises onValueChanged when it changes.</summary>
+        public float value { get { return m_Value; } set { Set(value, true); } }
 
         void Set(float v, bool notify)
         {
             float c = Mathf.Clamp(v, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
-            if (m_WholeNumbers) c = Mathf.Round(c);
             if (c == m_Value) return;
             m_Value = c;
             if (notify) onValueChanged.Invoke(c);
@@ -378,17 +343,9 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class LayoutElement : UIBehaviour
     {
-        [SerializeField] bool m_IgnoreLayout;
-        [SerializeField] float m_MinWidth = -1, m_MinHeight = -1, m_PreferredWidth = -1, m_PreferredHeight = -1, m_FlexibleWidth = -1, m_FlexibleHeight = -1;
-        [SerializeField] int m_LayoutPriority = 1;
-        public virtual bool ignoreLayout { get { return m_IgnoreLayout; } set { m_IgnoreLayout = value; } }
-        public virtual float minWidth { get { return m_MinWidth; } set { m_MinWidth = value; } }
-        public virtual float minHeight { get { return m_MinHeight; } set { m_MinHeight = value; } }
+        [SerializeField] float m_PreferredWidth = -1, m_PreferredHeight = -1;
         public virtual float preferredWidth { get { return m_PreferredWidth; } set { m_PreferredWidth = value; } }
         public virtual float preferredHeight { get { return m_PreferredHeight; } set { m_PreferredHeight = value; } }
-        public virtual float flexibleWidth { get { return m_FlexibleWidth; } set { m_FlexibleWidth = value; } }
-        public virtual float flexibleHeight { get { return m_FlexibleHeight; } set { m_FlexibleHeight = value; } }
-        public virtual int layoutPriority { get { return m_LayoutPriority; } set { m_LayoutPriority = value; } }
     }
 
     /// <summary>A layout group is rebuilt (the two input passes and the two set passes) once per
@@ -399,7 +356,6 @@ namespace UnityEngine.UI
         static readonly List<LayoutGroup> s_dirty = new List<LayoutGroup>();
         protected DrivenRectTransformTracker m_Tracker;
 
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
         public abstract void CalculateLayoutInputHorizontal();
         public abstract void CalculateLayoutInputVertical();
         public abstract void SetLayoutHorizontal();
@@ -428,25 +384,10 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Keeps the ratio; with WidthControlsHeight or HeightControlsWidth the other side of
-    /// the rect follows it. The parent-fitting modes only keep their setting.</summary>
+    /// <summary>Keeps the ratio only: no layout is computed.</summary>
     [RequireComponent(typeof(RectTransform))]
     public class AspectRatioFitter : UIBehaviour
     {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
-        [SerializeField] AspectMode m_AspectMode;
-        [SerializeField] float m_AspectRatio = 1f;
-        public AspectMode aspectMode { get { return m_AspectMode; } set { m_AspectMode = value; Apply(); } }
-        public float aspectRatio { get { return m_AspectRatio; } set { m_AspectRatio = value; Apply(); } }
-
-        protected override void OnEnable() { base.OnEnable(); Apply(); }
-
-        void Apply()
-        {
-            var rt = transform as RectTransform;
-            if (!IsActive() || rt == null || !(m_AspectRatio > 0f) || float.IsInfinity(m_AspectRatio)) return;
-            if (m_AspectMode == AspectMode.WidthControlsHeight) rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, rt.rect.width / m_AspectRatio);
-            else if (m_AspectMode == AspectMode.HeightControlsWidth) rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, rt.rect.height * m_AspectRatio);
-        }
+        public float aspectRatio = 1f;
     }
 }

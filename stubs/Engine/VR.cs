@@ -7,7 +7,6 @@ namespace UnityEngine.VR
         static bool s_enabled;
         static VRSettings() { Host.AddReset(() => s_enabled = false); }
         public static bool enabled { get { return s_enabled; } set { s_enabled = value; } }
-        public static string loadedDeviceName { get { return s_enabled ? "stand-in" : ""; } }
     }
 
     public static class InputTracking
