@@ -112,10 +112,10 @@ public static class SceneConfigManager
 
         foreach (XmlElement actionXml in objectXml.SelectNodes("actionElement"))
         {
-            ActionCYRAVIK action = ScriptableObject.CreateInstance(actionXml.GetAttribute("type")) as ActionCYRAVIK;
-            action.Init(actionXml);
+            // The component rebuilds its action from the type and xml when it is first read.
             GameObjectAction gameObjectAction = target.AddComponent<GameObjectAction>();
-            gameObjectAction.Init(action);
+            gameObjectAction.typeString = actionXml.GetAttribute("type");
+            gameObjectAction.xml = actionXml.OuterXml;
             m_installedActions.Add(gameObjectAction);
         }
     }
