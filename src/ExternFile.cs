@@ -15,7 +15,7 @@ public class ExternFile : IFile
 		this.dateModified = dateModified;
 		this.path = path;
 
-		localPath = DataManager.localPath + "moodleExtern/" + path;
+		localPath = DataManager.localPath + "/moodleExtern/" + path;
 	}
 
 	/// <summary>
@@ -24,7 +24,7 @@ public class ExternFile : IFile
 	/// </summary>
 	public ExternFile(IFile file) : base(file.url, file.fileName, file.path, string.Empty, IFile.GetDataType(file.fileName))
 	{
-		localPath = DataManager.localPath + "moodleExtern/" + path;
+		localPath = DataManager.localPath + "/moodleExtern/" + path;
 	}
 
 	public string creator { get; private set; }

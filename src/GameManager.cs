@@ -49,7 +49,7 @@ public class GameManager : MonoBehaviour
 
     public void SetState(Type type)
     {
-        GameState state = FindObjectOfType(type) as GameState;
+        GameState state = type == null ? null : FindObjectOfType(type) as GameState;
         if (state == null)
         {
             Debug.LogError("GameManager => SetState : Etat introuvable " + type);

@@ -15,8 +15,7 @@ public abstract class PlayerCharacterController : MonoBehaviour
     public bool canMove
     {
         get { return m_canMoove; }
-        // The setter hides the joystick for either value.
-        set { m_canMoove = value; InputManager.Instance.characterJoystick.gameObject.SetActive(false); }
+        set { m_canMoove = value; InputManager.Instance.characterJoystick.gameObject.SetActive(value); }
     }
     public bool isMoving
     {

@@ -244,18 +244,14 @@ public class PopUpScript : UIWindow {
     }
 
     /// <summary>
-    /// Only turns matching avatars on and never turns others off. An empty name just logs a
-    /// warning.
+    /// Shows only the named avatar. An empty name just logs a warning.
     /// </summary>
     public void ActuAvatarUI(string _avatarName) {
         
         if (_avatarName != string.Empty) {
             foreach (var avatar in m_avatarUI)
             {
-                if (avatar.name == _avatarName)
-                {
-                    avatar.SetActive(true);
-                }
+                avatar.SetActive(avatar.name == _avatarName);
             }   
         }
         else

@@ -117,8 +117,6 @@ public class ThirdPersonPlayerCamera : FreeLookCam, IPlayerCamera
             y = CrossPlatformInputManager.VirtualAxisReference(verticalAxisName).value;
         }
 
-        // With auto return off, the look angle grows twice per frame, here and in the else branch
-        // below.
         m_LookAngle += x * m_TurnSpeed;
         if (m_HorizontalAutoReturn)
         {
@@ -126,10 +124,6 @@ public class ThirdPersonPlayerCamera : FreeLookCam, IPlayerCamera
             // angle behind the character.
             m_LookAngle = Mathf.Lerp(m_LookAngle, m_thirdController.gameObject.transform.rotation.eulerAngles.y - 180, m_TurnSpeed);
             
-        }
-        else
-        {                
-            m_LookAngle += x * m_TurnSpeed;
         }
 
         if (m_VerticalAutoReturn)

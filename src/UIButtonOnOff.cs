@@ -24,8 +24,6 @@ public class UIButtonOnOff : MonoBehaviour {
         get { return m_isOn; }
         set
         {
-			// m_button is fetched only here, so isOn must be set before Update or interactable
-			// run.
 			if(m_button == null)
 			{
 				m_button = GetComponent<Button>();
@@ -36,8 +34,12 @@ public class UIButtonOnOff : MonoBehaviour {
 
     public void Invert()
     {
-        // Flips the state without fetching the button.
         m_isOn = !m_isOn;
+    }
+
+    void Awake()
+    {
+        m_button = GetComponent<Button>();
     }
 
     void Update()

@@ -145,11 +145,11 @@ public class UIMissionReview : UIWindow {
     }
 
     /// <summary>
-    /// _val is seconds. For example, 125.7 gives "02 : 06", because "00" rounds 5.7 up.
+    /// _val is seconds. For example, 125.7 gives "02 : 05".
     /// </summary>
     void ActuTimerUI(float _val) {
         string Minutes = Mathf.Floor(_val / 60).ToString("00");
-        string Seconds = (_val % 60).ToString("00");
+        string Seconds = Mathf.Floor(_val % 60).ToString("00");
         TimerText.text = Minutes + " : " + Seconds;
     }
 

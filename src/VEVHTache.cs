@@ -58,7 +58,6 @@ public class VEVHTache
     {
         MissionScript.Instance.ActualTache = this; //For the undo Button
 
-        m_stepContent.EndingStep( MissionScript.Instance.NextTache );
         // Apprentissage mode clears the operation buttons when a task ends.
         if(MissionScript.Instance.m_ActualMode == MissionScript.GameMode.Apprentissage)
         {
@@ -84,6 +83,8 @@ public class VEVHTache
         {
             m_status = Status.Failed;
         }
+
+        m_stepContent.EndingStep( MissionScript.Instance.NextTache );
     }
 
     /// <summary>

@@ -282,7 +282,7 @@ public class ActionTests : EngineTest
         Host.RunFor(1.1f);
         Assert.Equal("Camera_Coffre", CameraManager.Instance.currentCamera.name);
         Host.PointerClick(Find("Back"));
-        Assert.True(controller.canMove);
+        Assert.True(controller.canMove && InputManager.Instance.characterJoystick.activeSelf);
         Assert.IsType<ThirdPersonPlayerCamera>(CameraManager.Instance.currentPlayerCamera);
         Assert.True(CameraManager.Instance.currentCamera.gameObject.activeInHierarchy);
         Assert.Empty(Errors());
@@ -488,10 +488,10 @@ public class ActionTests : EngineTest
         Assert.Equal(UIWindow.WindowState.Open, Game.Menu.windowState);
         Assert.StartsWith("Que faire avec", Game.Menu.PropositionText.text);
         GameObject response = Game.Menu.ResponseTextList[1].gameObject;
-        Assert.Equal("fr_Outils", response.GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("Outils", response.GetComponent<UnityEngine.UI.Text>().text);
         Host.PointerClick(response);
         Assert.Equal(UIWindow.WindowState.Open, Game.Menu.windowState);
-        Assert.Equal("fr_Prendre la clé", response.GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("Prendre la clé", response.GetComponent<UnityEngine.UI.Text>().text);
         Host.PointerClick(response);
         Assert.Equal(UIWindow.WindowState.Close, Game.Menu.windowState);
         Assert.Equal(VEVHActivity.Status.Valid, Activity(0, 1, 0).m_status);
@@ -518,7 +518,7 @@ public class ActionTests : EngineTest
         foreach (string path in new[] { "Outils/Cle", "Outils/Pince/Serrer", "Ouvrir" })
             Put(box, "ActionInvertAnimatorBool", "objetPath='3D' variableName='" + path + "' description='" + path + "'", "menu");
         Host.PointerClick(box);
-        System.Func<string, GameObject> button = t => Game.Menu.ResponseTextList.Select(b => b.gameObject).First(b => b.GetComponent<UnityEngine.UI.Text>().text == "fr_" + t);
+        System.Func<string, GameObject> button = t => Game.Menu.ResponseTextList.Select(b => b.gameObject).First(b => b.GetComponent<UnityEngine.UI.Text>().text == TextManager.GetText(t));
         Host.PointerClick(button("Outils"));
         Host.PointerClick(button("Pince"));
         Host.PointerClick(button("Serrer"));

@@ -123,12 +123,14 @@ public class BehaviourTests : EngineTest
     }
 
     [Fact]
-    public void ScaleOnHoverAnswersPointerEnter()
+    public void ScaleOnHoverScalesWhilePointerIsOver()
     {
         var go = Game.Ui("H", null, typeof(Image), typeof(EventTrigger));
         go.AddComponent<UIScaleOnHover>();
         Host.Frame(); Host.PointerEnter(go);
-        Assert.Contains("Log: OnPointerDownDelegate called.", Host.Logs);
+        Assert.Equal(new Vector3(1.1f, 1.1f, 1.1f), go.transform.localScale);
+        Host.PointerExit(go);
+        Assert.Equal(Vector3.one, go.transform.localScale);
     }
 
     static void Touch(TouchPhase phase, Vector2 p, Vector2 d)

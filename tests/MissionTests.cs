@@ -100,10 +100,23 @@ public class MissionTests : EngineTest
         Assert.True(button.transform.GetChild(1).gameObject.activeSelf);
         Assert.False(button.GetComponent<UnityEngine.UI.Button>().interactable);
 
+        M.MissionTaches[1].m_TachePointValue = 30;
+        M.MissionTaches[1].m_stepContent = Step();
+        var next = ScriptableObject.CreateInstance<ActionSetOperationUI>();
+        next.Init(On(T.startOperation), new List<T>(), "intervenir", 0, "securiser", "2");
+        GameObjectAction nextOn = null;
+        int buttonsInTask2 = -1;
         var launched = new HashSet<VEVHOperation> { Op(0, 0) };
-        Play(() => { if (launched.Add(M.ActualOperation)) Host.PointerClick(launcher); else ValidNext(); });
+        Play(() =>
+        {
+            if (M.ActualOperation == Op(0, 3) && nextOn == null) nextOn = Install(next);
+            if (M.ActualTache == M.MissionTaches[1] && buttonsInTask2 < 0) buttonsInTask2 = Game.Operations.transform.childCount;
+            if (launched.Add(M.ActualOperation)) Host.PointerClick(launcher); else ValidNext();
+        });
         Assert.True(Report);
-        Assert.Equal(160, M.m_scorePlayer);
+        Assert.Equal(1, buttonsInTask2);
+        Assert.Equal(170, M.m_scorePlayer);
+        Host.Frame();
         Assert.Equal(0, Game.Operations.transform.childCount);
         Assert.Empty(Errors());
     }
@@ -188,12 +201,12 @@ public class MissionTests : EngineTest
     }
 
     [Fact]
-    public void ReviewTimer_ShowsMinutesAndRoundedSeconds()
+    public void ReviewTimer_ShowsMinutesAndWholeSeconds()
     {
         Game.PlayMission(Mode.Mission);
-        Host.frameTime = 125.7f - M.GetMissionTimer();
+        Host.frameTime = 59.6f - M.GetMissionTimer();
         Host.Frame();
-        Assert.Equal("02 : 06", Game.Review.TimerText.text);
+        Assert.Equal("00 : 59", Game.Review.TimerText.text);
     }
 
     [Fact]

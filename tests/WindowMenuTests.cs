@@ -71,6 +71,9 @@ public class WindowMenuTests : WindowTest
         Assert.False(closed);
         Host.RunFor(1f);
         Assert.True(closed && !On(m) && m.closeButton.GetComponent<RadialMenuElement>() == null);
+        m.Show();
+        Host.RunFor(1f);
+        Assert.Equal(new[] { "Ouvrir", "Outils", "Fermer" }, m.closeButton.GetComponentsInChildren<RadialObject>(true).Skip(1).Select(o => o.elementName));
         Assert.Empty(Errors());
     }
 

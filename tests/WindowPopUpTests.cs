@@ -112,10 +112,11 @@ public class WindowPopUpTests : EngineTest
         MissionScript.Instance.ActualOperation = new VEVHOperation { m_OperationActivities = new List<VEVHActivity>() };
         P.SetPopUpUIList(L("t"), true, L("Ouvrir", "Fermer"));
         P.SetPopUpUIList(L("t"), true, L("Lire"));
+        P.ActuAvatarUI("Coach");
         P.ActuAvatarUI("Expert");
         Host.Frame();
         Assert.Equal(L("Lire"), P.PopUpActivitiesContent.GetComponentsInChildren<UIPopUpActivity>().Select(r => r.Name.text));
-        Assert.True(P.m_avatarUI.All(a => a.activeSelf));
+        Assert.Equal(new[] { "Expert" }, P.m_avatarUI.Where(a => a.activeSelf).Select(a => a.name));
         var sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
         Host.RegisterAsset("OperationUI/OR", sprite);
         P.Hide();

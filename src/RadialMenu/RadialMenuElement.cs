@@ -82,7 +82,7 @@ namespace RadialMenu
             {
                 uiText.text = elementName;
             }
-            m_RadLayout = GetComponentInChildren<RadialLayout>();
+            m_RadLayout = GetComponentInChildren<RadialLayout>(true);
             // Builds a layout only when the prefab has none, seeding its angles from the manager;
             // AdjustAngleBasedOnScreenPos overrides them each frame.
             if (m_RadLayout == null)
