@@ -76,7 +76,7 @@ public class PlayerAvatarTests : PlayerScene
     }
 
     [Fact]
-    public void TheAvatarStopsOverUiOrWhileTypingButNotOverIgnoredUi()
+    public void TheAvatarStopsOverUiOrWhileTypingButNotOverIgnoredUiOrA3DObject()
     {
         Scene();
         Create();
@@ -87,6 +87,14 @@ public class PlayerAvatarTests : PlayerScene
         Vector3 p = Avatar.position;
         Host.RunFrames(5);
         Assert.Equal(p, Avatar.position);
+        Host.mousePosition = new Vector3(100, 100);
+        Ray ray = Cams.currentCamera.ScreenPointToRay(Host.mousePosition);
+        new GameObject("Wall", typeof(BoxCollider)).transform.position = ray.origin + ray.direction * 5;
+        Host.RunFrames(3);
+        Assert.True(Avatar.position.z > p.z + 0.9f);
+        Host.mousePosition = panel.transform.position;
+        Host.RunFrames(2);
+        p = Avatar.position;
         panel.layer = LayerMask.NameToLayer("Ignore Raycast");
         Host.RunFrames(3);
         Assert.True(Avatar.position.z > p.z + 0.9f);

@@ -4,7 +4,6 @@ using UnityEngine.AI;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.VR;
-using VRStandardAssets.Utils;
 using Xunit;
 
 /// <summary>Cameras and the player avatar (F1 to F7) on a scene built here: the third-person rig's
@@ -193,7 +192,6 @@ public class PlayerCursorTests : PlayerScene
     public void VrCameraBuildsAndRemovesItsRigAndTheRadialShowsOverClickableUi()
     {
         VRSettings.enabled = true;
-        Host.RegisterAsset("UI/VR/VRCamera", Host.Prefab("VRCamera", go => { go.AddComponent<SelectionRadial>(); go.AddComponent<Reticle>(); }));
         Scene();
         GameObject eye = null;
         Host.Build(() =>

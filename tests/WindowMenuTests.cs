@@ -121,8 +121,6 @@ public class WindowMenuTests : WindowTest
         Directory.CreateDirectory(Path.Combine(Folder, ".cache"));
         File.WriteAllBytes(Path.Combine(Folder, "mesures.bin"), new byte[] { 1, 2, 250 });
         File.WriteAllText(Path.Combine(Folder, ".secret"), "x");
-        foreach (string n in new[] { "Folder", "Files" })
-            Host.RegisterAsset(n, Host.Prefab(n, go => { go.AddComponent<RectTransform>(); Lbl(go.AddComponent(n == "Folder" ? typeof(Button) : typeof(FileElementUI))); }));
         var got = new List<string>();
         var w = Win<UIBrowseFile>(b =>
         {

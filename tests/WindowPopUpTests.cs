@@ -155,12 +155,16 @@ public class WindowPopUpTests : EngineTest
         m.SetPosition(new Vector2(1275, 5));
         Host.Frame();
         Assert.Equal(new Vector3(1180, 50), m.transform.position);
-        m.AskHide();
-        Assert.True(m.GetComponent<Animator>().GetBool("Close"));
         Click(Labelled("Fermer"));
         Assert.Equal(L("fermer"), ran);
         Assert.False(m.gameObject.activeSelf || m.ResponseTextList.Any(b => b.gameObject.activeSelf));
         Assert.Equal("", m.PropositionText.text);
+        m.Show();
+        Host.Frame();
+        Click(m.QuitBtnRectTransform.gameObject);
+        Assert.True(m.gameObject.activeSelf);
+        Host.RunFor(1f);
+        Assert.Equal(UIWindow.WindowState.Close, m.windowState);
         Assert.Empty(Errors());
     }
 

@@ -1,7 +1,7 @@
 // Stand-in for Unity's Animator and its controller, written for this project. No clip is played:
 // a controller is a list of parameters and of named states, each entered when its bool parameter
 // turns true and left once its length (over the animator's speed) has run, its state behaviours
-// called on the way; the animator then goes back to its default state.
+// called and its events sent on the way; the animator then goes back to its default state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +29,16 @@ namespace UnityEngine
         /// <summary>Seconds the state lasts at speed 1.</summary>
         public float length = 1f;
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+        public List<AnimationEvent> events = new List<AnimationEvent>();
+    }
+
+    /// <summary>A function the animator's object receives, as SendMessage sends it, once the state's
+    /// time (seconds at speed 1) passes <see cref="time"/>.</summary>
+    [Serializable]
+    public class AnimationEvent
+    {
+        public string functionName = "";
+        public float time;
     }
 
     /// <summary>Plain fields so that a JSON resource can describe it.</summary>
@@ -191,6 +201,22 @@ namespace UnityEngine
 
         bool Enter(State s) { m_current = s; m_normalized = 0f; return Call(s, 0); }
 
+        /// <summary>Sends the events of the current state whose time the step went past (from before,
+        /// included, to now); false when one of them reset the animator.</summary>
+        bool Send(float before)
+        {
+            int generation = m_generation;
+            float length = m_current.data.length;
+            foreach (AnimationEvent e in (m_current.data.events ?? new List<AnimationEvent>()).ToArray())
+            {
+                float at = length > 0f ? e.time / length : 0f;
+                if (at < before || at >= m_normalized) continue;
+                gameObject.SendMessage(e.functionName);
+                if (generation != m_generation) return false;
+            }
+            return true;
+        }
+
         void IAnimationStep.AnimationStep(float dt)
         {
             if (!isActiveAndEnabled) return;
@@ -213,9 +239,9 @@ namespace UnityEngine
                 if (p.type == AnimatorControllerParameterType.Trigger) p.b = false;
                 return Call(m_current, 2) && Enter(next);
             }
-            float length = m_current.data.length;
+            float length = m_current.data.length, before = m_normalized;
             m_normalized = length > 0f ? m_normalized + dt * speed / length : m_current == m_default ? 0f : 2f;
-            if (!Call(m_current, 1)) return false;
+            if (!Call(m_current, 1) || !Send(before)) return false;
             // A small margin, so that a behaviour timing the same length with Time.deltaTime sees it first.
             if (m_current != m_default && m_normalized >= 1f + 1e-4f) return Call(m_current, 2) && Enter(m_default);
             return true;

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.EventSystems, written for this project from the scripts' use of it:
-// the selection, the UI raycast (graphics hit by the pointer, topmost first) and the handler
-// interfaces. Pointer events are sent by the host part (Host.PointerClick...), not by an input module.
+// the selection, the raycast (graphics hit by the pointer, topmost first, then colliders that the
+// cameras see under it, nearest first) and the handler interfaces. Pointer events are sent by the host part (Host.PointerClick...), not by an input module.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -116,8 +116,9 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>Enabled raycast-target graphics on active objects whose screen rectangle holds the
-        /// pointer, topmost (latest in hierarchy order) first, all at distance 0. CanvasGroups with
-        /// blocksRaycasts off hide their children.</summary>
+        /// pointer, topmost (latest in hierarchy order) first, all at distance 0 (CanvasGroups with
+        /// blocksRaycasts off hide their children); then, as a physics raycaster on each enabled
+        /// camera, the colliders a ray through the pointer hits, nearest first.</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
@@ -131,6 +132,13 @@ namespace UnityEngine.EventSystems
                     gameObject = hit.Value.gameObject, distance = 0, index = raycastResults.Count, depth = hit.Key,
                     screenPosition = eventData.position, worldPosition = new Vector3(eventData.position.x, eventData.position.y, 0)
                 });
+            foreach (Camera camera in Camera.allCameras)
+                foreach (RaycastHit hit in Physics.RaycastAll(camera.ScreenPointToRay(eventData.position)))
+                    raycastResults.Add(new RaycastResult
+                    {
+                        gameObject = hit.collider.gameObject, distance = hit.distance, index = raycastResults.Count,
+                        screenPosition = eventData.position, worldPosition = hit.point
+                    });
         }
 
         static void Collect(GameObject go, Vector2 p, List<KeyValuePair<int, Graphic>> hits, ref int order)

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Resources, written for this project: objects the host part registered
-// under a path, else files under the resource folders (text, PNG/JPEG, WAV, and JSON assets filled
-// like Unity's serializer fills a ScriptableObject).
+// under a path, else files under the resource folders (text, PNG/JPEG, WAV, JSON assets filled
+// like Unity's serializer fills a ScriptableObject, and JSON prefabs: components and children).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -124,7 +124,27 @@ namespace UnityEngine
             JObject o;
             try { o = JObject.Parse(json); }
             catch (JsonException e) { Debug.LogError("Resources: " + name + " is no valid JSON: " + e.Message); return null; }
-            return NewObject(o, type, name, 0);
+            if (!(o["components"] is JArray)) return NewObject(o, type, name, 0);
+            GameObject prefab = Host.Prefab(name, go => Build(go, o, 0));
+            return typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : prefab;
+        }
+
+        /// <summary>A prefab's object: its "components" by type, their serialized fields filled, then
+        /// its "children", each named by "name".</summary>
+        static void Build(GameObject go, JObject o, int depth)
+        {
+            foreach (JObject c in o["components"].OfType<JObject>())
+            {
+                Type t = Lifecycle.FindType((string)c["type"] ?? "");
+                if (t == null || !typeof(Component).IsAssignableFrom(t)) { Debug.LogError("Resources: no component type " + c["type"] + " for " + go.name); continue; }
+                Fill(go.GetComponent(t) ?? go.AddComponent(t), c, depth);
+            }
+            foreach (JObject child in (o["children"] as JArray ?? new JArray()).OfType<JObject>())
+            {
+                var g = new GameObject((string)child["name"] ?? "");
+                g.transform.SetParent(go.transform, false);
+                Build(g, child, depth + 1);
+            }
         }
 
         static Type Named(JObject o, Type declared)

@@ -202,6 +202,7 @@ public static class Game
     static void BuildMenu()
     {
         GameObject window = Ui("ObjectMenu", Canvas, typeof(Animator));
+        window.GetComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/ObjectMenu");
         Menu = window.AddComponent<ObjectMenuManager>();
         Menu.PropositionGroup = Ui("Proposition", window.transform);
         Menu.PropositionText = Label("Text", Menu.PropositionGroup.transform);
@@ -213,7 +214,7 @@ public static class Game
             response.GetComponent<Button>().onClick.AddListener(button.Onclick);
             Menu.ResponseTextList.Add(button);
         }
-        Menu.QuitBtnRectTransform = (RectTransform)Ui("Quit", window.transform).transform;
+        Menu.QuitBtnRectTransform = (RectTransform)Button("Quit", window.transform, Menu.AskHide).transform;
     }
 
     /// <summary>The training scene: cameras, the avatar's prefab, spawn points and the 3D objects.</summary>
