@@ -207,7 +207,7 @@ namespace UnityEngine
         {
             int generation = m_generation;
             float length = m_current.data.length;
-            foreach (AnimationEvent e in (m_current.data.events ?? new List<AnimationEvent>()).ToArray())
+            foreach (AnimationEvent e in m_current.data.events)
             {
                 float at = length > 0f ? e.time / length : 0f;
                 if (at < before || at >= m_normalized) continue;

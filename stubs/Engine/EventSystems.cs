@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.EventSystems, written for this project from the scripts' use of it:
 // the selection, the raycast (graphics hit by the pointer, topmost first, then colliders that the
-// cameras see under it, nearest first) and the handler interfaces. Pointer events are sent by the host part (Host.PointerClick...), not by an input module.
+// cameras see under it, nearest first) and the handler interfaces. Pointer events are sent by the
+// host part (Host.PointerClick...), not by an input module.
 using System;
 using System.Collections.Generic;
 using System.Linq;
