@@ -59,13 +59,12 @@ public class ActionChangeCamera : ActionCYRAVIK
             CharacterManager.Instance.PlayerCharacter.playerController.canMove = false;
         }
 
-        // Fires every action on this object that lists cameraChanging, including this one again if
-        // it lists it.
+        // Fires every other action on this object that lists cameraChanging.
         GameObjectAction[] gameObjectActions = gameObjectAction.gameObject.GetComponents<GameObjectAction>();
 
         foreach (GameObjectAction gOA in gameObjectActions)
         {
-            if (gOA.action.Declencheurs.Contains(TypeDeclencheur.cameraChanging))
+            if (gOA.action != this && gOA.action.Declencheurs.Contains(TypeDeclencheur.cameraChanging))
                 gOA.action.Execute();
 
         }

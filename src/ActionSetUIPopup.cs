@@ -22,9 +22,10 @@ public class ActionSetUIPopup : ActionCYRAVIK {
     public override void Init(XmlElement xmlElement)
     {
         base.Init(xmlElement);
-        // Text is '|' separated; "a|b|c" gives three ids, and ToXML joins them back the same way.
+        // Text is '|' separated; "a|b|c" gives three ids, "" none, and ToXML joins them back the
+        // same way.
         string __test = xmlElement.Attributes["Text"].Value;
-        string[] __text = __test.Split('|');
+        string[] __text = __test == string.Empty ? new string[0] : __test.Split('|');
         _textIds = new List<string>(__text);
         _avName = xmlElement.Attributes["AvatarName"].Value;
     }

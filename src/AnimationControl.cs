@@ -19,6 +19,7 @@ public class AnimationControl : StateMachineBehaviour
         GUIManager.Instance.GetGUI<StopRaycastObj>().Show();
 		m_timer_active = true;
         m_timer = 0;
+        m_objIsVisible = false;
         // Every animator parameter is reset to false on entry, before the morpher bool is set
         // below.
         foreach (AnimatorControllerParameter parameter in animator.parameters)
@@ -80,9 +81,8 @@ public class AnimationControl : StateMachineBehaviour
 				}
 			}
 
-            // After 1.5 s the hidden object is shown on the avatar. m_objIsVisible guards against
-            // repeating it.
-            if(m_timer > 1.5f && m_objIsVisible == false)
+            // After 1.5 s the hidden object is shown on the avatar, once per entry into the state.
+            if(m_objectToSwitchToAvatar != string.Empty && m_timer > 1.5f && m_objIsVisible == false)
             {
 			    GameObject.Find("mario(Clone)").GetComponent<CharacterVEVH>().Show(m_objectToSwitchToAvatar);
 				m_objIsVisible = true;

@@ -76,6 +76,8 @@ public class AudioManager : MonoBehaviour
     }
 
     audioSource.clip = clip;
+    // A named clip starts from its beginning, even over a paused one.
+    state = AudioPlayerState.Stop;
     Play();
   }
 

@@ -400,7 +400,7 @@ public class ConfigFile : IFile
 	}
 	public override bool Equals(object obj)
 	{
-		return this == (ConfigFile)obj;
+		return this == (obj as ConfigFile);
 	}
 	public override int GetHashCode()
 	{

@@ -60,9 +60,9 @@ public static class DataManager
   }
 
   /// <summary>
-  /// Runs queued end actions one per call, in order. The callback given with a step is kept and run
-  /// when the queue is found empty. A callback passed on that empty call wins over the stored one
-  /// and leaves it stored.
+  /// Runs queued end actions one per call, in order. The callback given with a step is kept, before
+  /// the step runs and until another one is given, and run when the queue is found empty. A callback
+  /// passed on that empty call wins over the stored one and leaves it stored.
   /// </summary>
   public static void NextEndAction(System.Action _toDoAtEnd = null)
   {
@@ -70,8 +70,9 @@ public static class DataManager
     {
       UnityAction action = endActions[0];
       endActions.RemoveAt(0);
+      if (_toDoAtEnd != null)
+        toDoAtEnd = _toDoAtEnd;
       action();
-      toDoAtEnd = _toDoAtEnd;
     }
     else
     {
@@ -291,11 +292,14 @@ public static class DataManager
       }
       else
       {
-        // Without the header the local copy is kept; no result is reported if the request fails.
+        // Without the header the local copy is kept.
         Debug.LogWarning("DownloadDataManager => CompareToLocal : Pas de fichier sur le serveur (mettre à jour la config sur le serveur) :" + localPath);
         result(false);
       }
     };
+
+    // A failed request keeps the local copy too.
+    request.OnRequestError = (IWebService.WebServiceResponse webServiceResponse) => result(false);
 
     request.ExecuteRequest();
   }

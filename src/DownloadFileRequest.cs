@@ -201,10 +201,11 @@ public class DownloadFileRequest
 
         wsRequest.OnRequestSuccess = delegate (IWebService.WebServiceResponse webServiceResponse)
         {
-          // Success hands raw bytes on, and the http path reports no result on failure here.
+          // Success hands raw bytes on, and a failure reports a null result.
           byte[] data = webServiceResponse.httpRequest.downloadHandler.data;
           actionResult(data);
         };
+        wsRequest.OnRequestError = delegate { actionResult(null); };
         
         wsRequest.ExecuteRequest();
         break;

@@ -98,7 +98,7 @@ public class ExternFile : IFile
 	}
 	public override bool Equals(object obj)
 	{
-		return this == (ExternFile)obj;
+		return this == (obj as ExternFile);
 	}
 	public override int GetHashCode()
 	{

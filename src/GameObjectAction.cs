@@ -278,7 +278,10 @@ public class GameObjectAction : MonoBehaviour, IPointerEnterHandler, IPointerExi
   public void OnPointerEnter(PointerEventData eventData)
   {
     _isOver = true;
-    _pointerState = PointerState.Exit;
+    // Out of reach, the enter edge is left to Update, which fires it once interaction is allowed.
+    _pointerState = CanInteract ? PointerState.Exit : PointerState.Enter;
+    if (_pointerState == PointerState.Enter)
+      return;
     if (action.Declencheurs.Contains(ActionCYRAVIK.TypeDeclencheur.mouseEnter))
       ExecuteAction();
     if (action.Interrupteurs.Contains(ActionCYRAVIK.TypeDeclencheur.mouseEnter))

@@ -146,10 +146,10 @@ public class IFile
 	}
 	public override bool Equals(object obj)
 	{
-		return this == (IFile)obj;
+		return this == (obj as IFile);
 	}
 	public override int GetHashCode()
 	{
-		return base.GetHashCode();
+		return (url + "|" + fileName + "|" + path + "|" + localPath + "|" + dataType).GetHashCode();
 	}
 }

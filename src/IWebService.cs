@@ -5,7 +5,7 @@ using UnityEngine.Networking;
 
 /// <summary>
 /// Sends a web request, reports its progress every frame and calls back on success; a failure is
-/// logged and reports nothing.
+/// logged and reported to OnRequestError.
 /// </summary>
 public class IWebService
 {
@@ -18,6 +18,7 @@ public class IWebService
     public UnityWebRequest request { get; private set; }
 
     public Action<WebServiceResponse> OnRequestSuccess;
+    public Action<WebServiceResponse> OnRequestError;
     public Action<float> OnProgress;
 
     public static T Create<T>(string name, UnityWebRequest request) where T : IWebService, new()
@@ -48,6 +49,10 @@ public class IWebService
         if (request.error != null)
         {
             Debug.LogError("IWebService => " + name + " : " + request.error + " (" + request.url + ")");
+            if (OnRequestError != null)
+            {
+                OnRequestError(new WebServiceResponse { httpRequest = request });
+            }
             yield break;
         }
 

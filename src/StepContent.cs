@@ -161,12 +161,11 @@ public class StepContent {
             m_actuContentStep = ContentStep.None;
             m_actuContentIndex = 0;
 
-            if (m_toDoAtEnd != null)
-                m_toDoAtEnd();
-
-            // Cleared after the call, so a callback that starts a new step and stores its own
-            // _toDo loses it here.
+            // Cleared before the call, so a callback that starts a new step keeps that step's _toDo.
+            Action toDoAtEnd = m_toDoAtEnd;
             m_toDoAtEnd = null;
+            if (toDoAtEnd != null)
+                toDoAtEnd();
 
             MissionScript.Instance.ActualActivity.CallPassMessageStatus();
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
+using System.Linq;
 
 /// <summary>
 /// Tache class. Point of enter in the mission and the activity.
@@ -92,11 +93,11 @@ public class VEVHTache
     /// </summary>
     public void ReorganiseOperationByIndex()
     {
-        // Keeps only operations whose index lies in 0..Count-1. For indexes {2,0,5} the result is
-        // [0,2]: 5 is dropped, and duplicates are all kept in list order.
+        // Goes through the index values in ascending order. For indexes {2,0,5} the result is
+        // [0,2,5], and duplicates are all kept in list order.
         List<VEVHOperation> _opList = new List<VEVHOperation>();
 
-        for (int i = 0; i < m_TacheOperation.Count; i++)
+        foreach (int i in m_TacheOperation.Select(x => x.m_operationIndex).Distinct().OrderBy(x => x))
         {
             foreach (VEVHOperation _op in m_TacheOperation)
             {

@@ -77,11 +77,15 @@ public class ActionTests : EngineTest
         Game.PlayMission(Mission);
         Animator lamp = Toggle("Lamp", "mouseEnter", "usePlayerMode='True'");
         Put(lamp.gameObject, "ActionSetToolTip", "usePlayerMode='True' tooltip='x' show='True' useTextManager='False'", "mouseEnter", "mouseExit");
+        Transform player = CharacterManager.Instance.PlayerCharacter.transform;
+        player.position = new Vector3(0, 0, 10);
         Host.PointerEnter(lamp.gameObject);
+        Host.RunFrames(2);
+        Assert.False(lamp.GetBool("On") || Tip());
+        player.position = Vector3.zero;
         Host.RunFrames(2);
         Assert.True(lamp.GetBool("On"));
         Assert.True(Tip());
-        Transform player = CharacterManager.Instance.PlayerCharacter.transform;
         player.position = new Vector3(0, 0, 10);
         Host.RunFrames(2);
         Assert.False(Tip());
@@ -273,6 +277,7 @@ public class ActionTests : EngineTest
         var door = new GameObject("Door");
         Put(door, "ActionChangeCamera", "cameraName='Camera_Coffre' fade='True' fadeTime='1'");
         Put(door, "ActionSetToolTip", "tooltip='vue' show='True' useTextManager='False'", "cameraChanging");
+        Put(door, "ActionChangeCamera", "cameraName='Camera_Coffre' fade='True' fadeTime='1'", "cameraChanging");
         Put(new GameObject("Back"), "ActionChangeCamera", "cameraName='third' fade='False' fadeTime='0'");
         PlayerCharacterController controller = CharacterManager.Instance.PlayerCharacter.playerController;
         Host.PointerClick(door);

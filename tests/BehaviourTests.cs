@@ -249,6 +249,12 @@ public class BehaviourTests : EngineTest
         Assert.Equal(1, ended);
         Assert.Equal(UIWindow.WindowState.Close, Blocker().windowState);
         Assert.False(a.GetBool("morph") || cam.activeSelf);
+        GameObject held = GameObject.Find("mario(Clone)/cle");
+        held.SetActive(false);
+        keyInCar.SetActive(true);
+        a.SetBool("go", true);
+        Host.RunFor(1.6f);
+        Assert.True(held.activeSelf);
         Assert.Empty(Errors());
     }
 
@@ -385,6 +391,8 @@ public class BehaviourTests : EngineTest
         var f = new ExternFile("http://srv/x.wav", "x.wav", "docs/x.wav", "bob", new DateTime(2020, 1, 2, 3, 4, 5), new DateTime(2021, 1, 1));
         ExternFile back = ExternFile.FromJSON(f.ToJSON());
         Assert.True(back == f);
+        Assert.Single(new HashSet<IFile> { f, back });
+        Assert.False(f.Equals(new IFile(f.url, f.fileName, f.path, f.localPath, f.dataType)));
         Assert.Equal(IFile.DataType.AudioClip, back.dataType);
         back.UpdateDateModified(new DateTime(2022, 1, 1));
         Assert.True(back != f);

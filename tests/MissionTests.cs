@@ -61,6 +61,9 @@ public class MissionTests : EngineTest
         Host.RunFor(2);
         Assert.Equal(timer, Game.Review.TimerText.text);
         Assert.Empty(Errors());
+        var tache = new VEVHTache { m_TacheOperation = new[] { 5, 1, 2, 1 }.Select(i => new VEVHOperation { m_operationIndex = i }).ToList() };
+        tache.ReorganiseOperationByIndex();
+        Assert.Equal(new[] { 1, 1, 2, 5 }, tache.m_TacheOperation.Select(o => o.m_operationIndex));
     }
 
     [Fact]
@@ -330,6 +333,12 @@ public class MissionTests : EngineTest
         Game.EndPopUp();
         Assert.Equal(5, calls);
         Assert.Null(M.ActualStepContent);
+        step = Step(ui);
+        step.WaitingContentList.Add(ui);
+        step.StartingStep(() => step.WaitingStep(cb));
+        step.NextContent();
+        step.NextContent();
+        Assert.Equal(6, calls);
         step.NextContent();
         Assert.Contains(Host.Logs, l => l.StartsWith("Warning") && l.Contains("pas de liste"));
     }

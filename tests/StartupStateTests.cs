@@ -21,6 +21,12 @@ public class StartupStateTests : EngineTest
         GameManager.Instance.SetState<Absent>();
         Assert.Contains("Error: GameManager => SetState : Etat introuvable " + typeof(Absent), Host.Logs);
         Assert.Same(PlayState.Instance, GameManager.Instance.currentState);
+        int ran = 0;
+        DataManager.endActions.Add(() => { ran++; DataManager.NextEndAction(); });
+        DataManager.endActions.Add(() => { ran++; DataManager.NextEndAction(); });
+        GameManager.Instance.SetState<LuncherState>();
+        Assert.Equal(2, ran);
+        Assert.Same(LuncherState.Instance, GameManager.Instance.currentState);
     }
 
     [Fact]
