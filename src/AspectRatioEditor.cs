@@ -33,9 +33,9 @@ public class AspectRatioEditor : MonoBehaviour
                 size = new Vector2(image.mainTexture.width, image.mainTexture.height);
             }
 
-            // previousSize starts at zero, so with no texture the ratio is never written. Writes
-            // happen only when the texture size changes. Example: 1920x1080 gives 1.777.
-            if (previousSize != size)
+            // With no texture the ratio is never written. Writes happen only when the texture size
+            // changes. Example: 1920x1080 gives 1.777.
+            if (previousSize != size && size.y != 0)
             {
                 previousSize = size;
                 aspectRatioFitter.aspectRatio = size.x / size.y;

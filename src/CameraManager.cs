@@ -77,7 +77,7 @@ public class CameraManager : MonoBehaviour
 	public void Init(bool disableCamera = false)
 	{
 		// Camera.allCameras lists only enabled cameras, so cameras disabled at this point are
-		// never managed.
+		// managed only when AddCamera registered them.
 		List<Camera> allAppsCameras = new List<Camera>(Camera.allCameras);
 
 		foreach (GameObject playerCamera in allPlayerCameras)
@@ -89,7 +89,7 @@ public class CameraManager : MonoBehaviour
 				playerCamera.gameObject.SetActive(false);
 			}
 		}
-		m_allCameras = allAppsCameras;
+		m_allCameras.AddRange(allAppsCameras);
 		DisableAllCamera();
 	}
 	public void SelectCamera<T>() where T : class, IPlayerCamera

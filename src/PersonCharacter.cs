@@ -371,8 +371,8 @@ public class PersonCharacter : MonoBehaviour
             }
             else
             {
-                // The world input is treated as a per-frame displacement and divided by deltaTime.
-                Vector3 v = (m_moveInput * multiplier) / Time.deltaTime;
+                // The world input, at most 1 long, is the velocity in units per second.
+                Vector3 v = m_moveInput * multiplier;
                 v.y = m_rigidbody.velocity.y;
                 m_rigidbody.velocity = v;
             }

@@ -23,11 +23,17 @@ public class SelectUIOnEnable : MonoBehaviour, ISelectHandler {
         if (!m_init)
         {
             m_init = true;
+            // Selecting sends OnSelect to the object's handlers; an object already selected gets
+            // them here instead.
+            bool selected = EventSystem.current.currentSelectedGameObject == this.gameObject;
             EventSystem.current.SetSelectedGameObject(this.gameObject, null);
-            Selectable select = GetComponent<Selectable>();
-            select.OnSelect(new PointerEventData(EventSystem.current));
-            // select.OnSelect updates the visual state. This OnSelect fires selectEvent.
-            OnSelect(new PointerEventData(EventSystem.current));
+            if (selected)
+            {
+                Selectable select = GetComponent<Selectable>();
+                select.OnSelect(new PointerEventData(EventSystem.current));
+                // select.OnSelect updates the visual state. This OnSelect fires selectEvent.
+                OnSelect(new PointerEventData(EventSystem.current));
+            }
         }
 	}
 

@@ -68,9 +68,9 @@ public class ThirdPersonPlayerCharacterController : PlayerCharacterController
         {
             character.personCharacter.Walk(true);
         }
-        // With no input and a third-person camera present, camera auto-return is turned off and
-        // control passes to the agent.
-        if (h == 0 && v == 0)
+        // With no input, camera auto-return is turned off and control passes to the agent, as it
+        // does without a third-person camera to steer by.
+        if ((h == 0 && v == 0) || CameraManager.Instance.GetPlayerCamera<ThirdPersonPlayerCamera>() == null)
         {
             if (CameraManager.Instance.GetPlayerCamera<ThirdPersonPlayerCamera>() != null)
             {
@@ -78,8 +78,8 @@ public class ThirdPersonPlayerCharacterController : PlayerCharacterController
                 {
                     CameraManager.Instance.GetPlayerCamera<ThirdPersonPlayerCamera>().SetHorizontalAutoReturn(false, 0);
                 }
-                return false;
             }
+            return false;
         }
         else
         {

@@ -92,8 +92,12 @@ public class VRCameraBehaviour : MonoBehaviour
 
     void OnDisable()
     {
-        DestroyCamera();
-        current = null;
+        // Only the instance that made the rig removes it.
+        if (current == this)
+        {
+            DestroyCamera();
+            current = null;
+        }
     }
 
     void DestroyCamera()

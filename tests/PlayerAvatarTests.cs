@@ -21,23 +21,27 @@ public class PlayerAvatarTests : PlayerScene
     }
 
     [Fact]
-    public void AxesMoveTheAvatarAlongTheCameraAndRunDoublesTheStep()
+    public void AxesMoveTheAvatarAlongTheCameraAndRunDoublesTheSpeed()
     {
         Scene();
         Create(90);
-        Vector3 look = Flat(Cam.forward);
         Host.SetAxis("Vertical", 1);
         Host.RunFrames(2);
-        Assert.True(Vector3.Distance(look * 0.5f, Avatar.position) < 0.01f);
         Vector3 p = Avatar.position;
+        Host.RunFor(1);
+        Assert.Equal(0.5f, (Avatar.position - p).magnitude, 2);
+        p = Avatar.position;
         Host.Frame();
         Assert.True(Vector3.Dot(Flat(Avatar.position - p), Flat(Cam.forward)) > 0.99f);
         Assert.True(Vector3.Dot(Flat(Cam.forward), Avatar.forward) > 0.99f);
         CrossPlatformInputManager.SetButtonDown("Run");
         Host.RunFrames(2);
         p = Avatar.position;
-        Host.Frame();
-        Assert.Equal(1f, (Avatar.position - p).magnitude, 3);
+        Host.RunFor(1);
+        Assert.Equal(1f, (Avatar.position - p).magnitude, 1);
+        Cams.allPlayerCameras.Remove(Rig);
+        Host.RunFrames(2);
+        Assert.Empty(Errors());
     }
 
     [Fact]
@@ -47,7 +51,7 @@ public class PlayerAvatarTests : PlayerScene
         Create();
         bool arrived = false;
         Player.playerController.MoveTo(new Vector3(0, 0, 6), () => arrived = true);
-        Assert.True(Host.RunUntil(() => arrived, 30));
+        Assert.True(Host.RunUntil(() => arrived, 900));
         Host.RunFrames(2);
         Vector3 p = Avatar.position;
         Host.RunFrames(5);
@@ -90,14 +94,14 @@ public class PlayerAvatarTests : PlayerScene
         Host.mousePosition = new Vector3(100, 100);
         Ray ray = Cams.currentCamera.ScreenPointToRay(Host.mousePosition);
         new GameObject("Wall", typeof(BoxCollider)).transform.position = ray.origin + ray.direction * 5;
-        Host.RunFrames(3);
-        Assert.True(Avatar.position.z > p.z + 0.9f);
+        Host.RunFor(1);
+        Assert.True(Avatar.position.z > p.z + 0.4f);
         Host.mousePosition = panel.transform.position;
         Host.RunFrames(2);
         p = Avatar.position;
         panel.layer = LayerMask.NameToLayer("Ignore Raycast");
-        Host.RunFrames(3);
-        Assert.True(Avatar.position.z > p.z + 0.9f);
+        Host.RunFor(1);
+        Assert.True(Avatar.position.z > p.z + 0.4f);
         var field = Game.Ui("Field", Canvas, typeof(InputField));
         UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(field);
         Host.RunFrames(2);

@@ -130,6 +130,16 @@ public class PlayerCameraTests : PlayerScene
     }
 
     [Fact]
+    public void ACameraAddedBeforeTheManagerAwakesIsKept()
+    {
+        GameObject early = null;
+        Host.Build(() => { early = new GameObject("Early", typeof(Camera), typeof(AddToCameraManager)); new GameObject("Cameras", typeof(CameraManager)); });
+        Assert.False(early.activeSelf);
+        CameraManager.Instance.SelectCamera("Early");
+        Assert.True(early.activeSelf);
+    }
+
+    [Fact]
     public void FadeSwitchesTheCameraOnceTheScreenIsCovered()
     {
         Scene();
@@ -209,9 +219,14 @@ public class PlayerCursorTests : PlayerScene
         panel.layer = 0;
         Host.Frame();
         Assert.False(VRCameraBehaviour.selectionRadial.IsSelectionRadialActive);
+        GameObject eye2 = new GameObject("Eye2", typeof(Camera), typeof(VRCameraBehaviour));
         eye.SetActive(false);
         Host.RunFrames(2);
         Assert.True(rig == null);
+        Assert.Same(eye2.transform.GetChild(0).gameObject, VRCameraBehaviour.reticle.gameObject);
+        eye2.SetActive(false);
+        Host.RunFrames(2);
+        Assert.Equal(0, eye2.transform.childCount);
         Assert.Empty(Errors());
     }
 }

@@ -81,13 +81,18 @@ public class WindowMenuTests : WindowTest
     public void Radial_KeptOnScreenAndFannedAwayFromTheEdge()
     {
         var m = Radial();
-        m.SetData(new[] { "A", "B", "C" }.Select(n => (IData)new DataButton(n, null)).ToList());
+        m.SetData(new List<IData> { new DataButton("A", null), new DataButton("B", null), new DataMenu("C", new List<IData> { new DataButton("E", null) }) });
         m.SetPosition(new Vector3(-30, 2000));
         Assert.Equal(new Vector3(50, 670), m.closeButton.transform.position);
         m.SetPosition(new Vector3(10, 360));
         m.Show();
         Host.RunFor(1f);
-        Assert.Equal(new[] { 90f, 0f, -90f }, Angles(m.closeButton.GetComponent<RadialMenuElement>()));
+        var root = m.closeButton.GetComponent<RadialMenuElement>();
+        Assert.Equal(new[] { 90f, 0f, -90f }, Angles(root));
+        Click(root.childObjects[2]);
+        Host.RunFor(1f);
+        Assert.Equal(new[] { 0f }, Angles((RadialMenuElement)root.childObjects[2]));
+        Assert.Empty(Errors());
     }
 
     [Fact]

@@ -50,8 +50,8 @@ namespace RadialMenu {
 				return;
 
 			// Ends of the arc each get a child; a full 360 range divides by count instead, e.g. 4
-			// children sit 90 degrees apart.
-			float fOffsetAngle = ((maxAngle - minAngle)) / (transform.childCount-1);
+			// children sit 90 degrees apart. A single child sits at startAngle.
+			float fOffsetAngle = transform.childCount == 1 ? 0 : ((maxAngle - minAngle)) / (transform.childCount-1);
 			if ((maxAngle-minAngle) == 360) {
 				fOffsetAngle = (maxAngle-minAngle) / (transform.childCount);
 			}
@@ -80,7 +80,7 @@ namespace RadialMenu {
 				{
 					child.pivot = new Vector2(1, 0.5f);
 				}
-				else if (transform.GetChild(1).localPosition.x < -2) 
+				else if (transform.childCount > 1 && transform.GetChild(1).localPosition.x < -2) 
 				{
 					child.pivot = new Vector2(1, 0.5f);
 				}
