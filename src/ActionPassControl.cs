@@ -38,8 +38,7 @@ public class ActionPassControl : ActionCYRAVIK {
     {
         // Text holds several ids separated by '|'; "a|b" gives the list ["a", "b"], and an empty
         // string gives one empty entry.
-        string[] __test = _textId.Split('|');
-        List<string> __listText = new List<string>(__test);
+        List<string> __listText = new List<string>(_textId.Split('|'));
         GUIManager.Instance.SetPopUpPassControlText(__listText);
         GUIManager.Instance.GetGUI<PopUpScript>().ActuAvatarUI(_avName);
         // The pop-up receives this action's PopUpParameter to use when it is closed.

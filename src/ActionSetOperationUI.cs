@@ -53,7 +53,7 @@ public class ActionSetOperationUI : ActionCYRAVIK {
         }
         else
         {
-            Debug.LogError("Le script UIOperation est introuvable"); ;
+            Debug.LogError("Le script UIOperation est introuvable");
         }                                        
     }
 }

@@ -102,7 +102,7 @@ public class CameraManager : MonoBehaviour
 		// Only one player camera or scene camera is active after a switch.
 		DisableAllCamera();
 
-		IPlayerCamera nextCamera = (IPlayerCamera)GetPlayerCamera<T>();
+		IPlayerCamera nextCamera = GetPlayerCamera<T>();
 		if (nextCamera == null)
 		{
 			Debug.LogError("CameraManager => SelectCamera<T> : Impossible de trouver la camera");

@@ -66,7 +66,7 @@ public class ConfigFile : IFile
 		{
 			// With no id attribute, the id is the name up to its first dot: "intro.xml" gives
 			// "intro", and "a.b.xml" gives "a".
-			id = fileXml.Attributes["name"].Value.ToString().Split(new char[] { '.' })[0];
+			id = fileXml.Attributes["name"].Value.Split(new char[] { '.' })[0];
 		}
 
 		DownloadFileRequest.DownloadMethod downloadMethod = (DownloadFileRequest.DownloadMethod)Enum.Parse(typeof(DownloadFileRequest.DownloadMethod), fileXml.Attributes["downloadMethod"].Value);

@@ -222,14 +222,13 @@ public static class DataManager
 
   public static void DeleteLocalFile(string localfilePath, System.Action endCallback = null)
   {
-    string localPathMedia = localfilePath;
-    if (System.IO.File.Exists(localPathMedia))
+    if (System.IO.File.Exists(localfilePath))
     {
       // The delete runs off the main thread, and the callback is posted back to the main thread.
       // When the file is missing the callback runs at once, synchronously.
       Loom.RunAsync(() =>
       {
-        System.IO.File.Delete(localPathMedia);
+        System.IO.File.Delete(localfilePath);
 
         Loom.QueueOnMainThread(() =>
         {

@@ -25,7 +25,7 @@ public static class LoadDatas
         SetDetailText(TextManager.GetText("lblChargementDetail", "") + _nbFilesLoaded.ToString() + " / " + _allFilesToLoad.Count.ToString());
         // Fraction of files already done, for example 2 of 5 gives 0.4. Before the first download
         // it is always 0.
-        SetProgression((float)((float)_nbFilesLoaded / (float)_allFilesToLoad.Count));
+        SetProgression((float)_nbFilesLoaded / _allFilesToLoad.Count);
         // The lambda reads _currentLoadingFile when the callback runs, not when it is created, so
         // the field must still point to this file at that moment.
         _currentLoadingFile.LoadOrDownload(null, fileData => EndFileDownloaded(_currentLoadingFile.fileName, fileData)); 
@@ -55,7 +55,7 @@ public static class LoadDatas
         _nbFilesLoaded++;
 
         SetDetailText(TextManager.GetText("lblChargementDetail", "") + _nbFilesLoaded.ToString() + " / " + _allFilesToLoad.Count.ToString());
-        SetProgression((float)((float)_nbFilesLoaded / (float)_allFilesToLoad.Count));
+        SetProgression((float)_nbFilesLoaded / _allFilesToLoad.Count);
         
         //S'il y a plus de fichiers à charger, on télécharge le suivant
         if (_nbFilesLoaded < _allFilesToLoad.Count)

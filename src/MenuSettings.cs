@@ -47,11 +47,7 @@ public class MenuSettings : MonoBehaviour {
 		if (!state) return;
 		
 		// Takes the first toggle that is on.
-		ApplicationToggle toggle = allToggles.Find(appToggle=>
-		                                           {
-			bool state1=true;
-			return appToggle.toggle.isOn==state1;
-		});
+		ApplicationToggle toggle = allToggles.Find(appToggle=>appToggle.toggle.isOn);
 		
 		if(toggle!=null)
 		{

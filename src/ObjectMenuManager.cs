@@ -137,11 +137,6 @@ public class ObjectMenuManager : UIWindow
 		// lands on the clicked object rather than the menu centre.
 		_calcPos.x += GetComponent<RectTransform>().position.x - QuitBtnRectTransform.position.x;
 
-		Vector2 toto = new Vector2(GetComponent<RectTransform>().rect.width, GetComponent<RectTransform>().rect.height);
-
-		float height = Screen.height;
-		float width = Screen.width;
-
 		// Clamps the menu inside the screen; the low-side checks come last, so a menu wider than
 		// the screen ends up aligned to the left edge.
 		if (_calcPos.x + (GetComponent<RectTransform>().rect.width / 2) > Screen.width)
@@ -168,7 +163,6 @@ public class ObjectMenuManager : UIWindow
 	{
 		int size = _propostionText.Length;
 		List<int> indexes = new List<int>();
-		long time = DateTime.Now.Ticks;
 
 		for (int id = _propostionText.IndexOf(' '); id > -1; id = _propostionText.IndexOf(' ', id + 1))
 		{

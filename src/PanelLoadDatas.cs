@@ -50,7 +50,7 @@ public class PanelLoadDatas : MonoBehaviour
 		{
 			_currentLoadingFile = _allFilesToLoad[0];
 			SetDetailText(TextManager.GetText("lblChargementDetail") + _nbFilesLoaded + " / " + _allFilesToLoad.Count);
-			SetProgression((float)_nbFilesLoaded / (float)_allFilesToLoad.Count);
+			SetProgression((float)_nbFilesLoaded / _allFilesToLoad.Count);
 			// The lambda reads _currentLoadingFile when it runs, not when it is created.
 			// Sequential loading keeps that the right file.
 			_currentLoadingFile.LoadOrDownload(null, fileData => EndFileDownloaded(_currentLoadingFile.fileName, fileData));
@@ -87,7 +87,7 @@ public class PanelLoadDatas : MonoBehaviour
 
 		_nbFilesLoaded++;
 		SetDetailText(TextManager.GetText("lblChargementDetail") + _nbFilesLoaded + " / " + _allFilesToLoad.Count);
-		SetProgression((float)_nbFilesLoaded / (float)_allFilesToLoad.Count);
+		SetProgression((float)_nbFilesLoaded / _allFilesToLoad.Count);
 
 		// Example: with 3 files the bar shows 1/3, then 2/3, and 3/3 triggers DownloadComplete.
 		if (_nbFilesLoaded >= _allFilesToLoad.Count)

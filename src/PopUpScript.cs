@@ -198,7 +198,7 @@ public class PopUpScript : UIWindow {
         }
 
 
-        if ((ActionCYRAVIK.closePopup != null)) {
+        if (ActionCYRAVIK.closePopup != null) {
             if (m_objet != null) {
                 ActionCYRAVIK.closePopup.Invoke(m_objet.name);
             } else {
@@ -218,7 +218,7 @@ public class PopUpScript : UIWindow {
         MissionScript.Instance.PassControlAsk(0, 3);
         SetCloseParam("pass");
         Hide();
-        if ((ActionCYRAVIK.closePopup != null)) {
+        if (ActionCYRAVIK.closePopup != null) {
             if (m_objet != null) {
                 ActionCYRAVIK.closePopup.Invoke(m_objet.name);
             } else {

@@ -178,7 +178,7 @@ public class SettingsManager : MonoBehaviour
 		}
 		// Reads the value from the section for the current environment, such as
 		// "Application-prod"; a missing key keeps the current dataUrl.
-		ReadSetting(this.GetIniParser);
+		ReadSetting(iniParser);
 	}
 
 	#endregion

@@ -14,7 +14,7 @@ public class TruncateText : MonoBehaviour
 
     private void Awake()
     {
-        m_uiText = GetComponent<Text>() as Text;
+        m_uiText = GetComponent<Text>();
     }
 
     // Update is called once per frame

@@ -152,7 +152,7 @@ public class UIBrowseFile : UIWindow {
             {
                 if ((d.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden) continue; //Si le fichier est caché, on zap
 
-                RectTransform temp = Instantiate(m_folderPrefab) as RectTransform;
+                RectTransform temp = Instantiate(m_folderPrefab);
                 temp.name = m_folderPrefab.name;
                 temp.GetComponentInChildren<Text>().text = d.Name;
                 temp.SetParent(scroll);
@@ -171,7 +171,7 @@ public class UIBrowseFile : UIWindow {
             foreach (FileInfo f in listFile)
             {
                 if ((f.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden) continue;
-                RectTransform temp = Instantiate(m_filesPrefab) as RectTransform;
+                RectTransform temp = Instantiate(m_filesPrefab);
                 temp.name = m_filesPrefab.name;
                 temp.GetComponentInChildren<Text>().text = f.Name;
 

@@ -33,7 +33,7 @@ public class UIInputField : UIWindow
 	{
 		if (windowState != WindowState.Open)
 		{
-			base.gameObject.SetActive(true);
+			gameObject.SetActive(true);
 			base.Show();
 		}
 	}
@@ -42,7 +42,7 @@ public class UIInputField : UIWindow
 	{
 		if (windowState != WindowState.Close)
 		{
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 			base.Hide();
 		}
 	}

@@ -51,7 +51,7 @@ namespace RadialMenu {
 
 			// Ends of the arc each get a child; a full 360 range divides by count instead, e.g. 4
 			// children sit 90 degrees apart. A single child sits at startAngle.
-			float fOffsetAngle = transform.childCount == 1 ? 0 : ((maxAngle - minAngle)) / (transform.childCount-1);
+			float fOffsetAngle = transform.childCount == 1 ? 0 : (maxAngle - minAngle) / (transform.childCount-1);
 			if ((maxAngle-minAngle) == 360) {
 				fOffsetAngle = (maxAngle-minAngle) / (transform.childCount);
 			}
