@@ -24,8 +24,8 @@ public class ActionSetUIPopup : ActionCYRAVIK {
         base.Init(xmlElement);
         // Text is '|' separated; "a|b|c" gives three ids, "" none, and ToXML joins them back the
         // same way.
-        string __test = xmlElement.Attributes["Text"].Value;
-        string[] __text = __test == string.Empty ? new string[0] : __test.Split('|');
+        string __textAttribute = xmlElement.Attributes["Text"].Value;
+        string[] __text = __textAttribute == string.Empty ? new string[0] : __textAttribute.Split('|');
         _textIds = new List<string>(__text);
         _avName = xmlElement.Attributes["AvatarName"].Value;
     }

@@ -23,19 +23,19 @@ public class TestOperationPass : MonoBehaviour
         {
             MissionScript.Instance.ActualTache = MissionScript.Instance.MissionTaches[i];
 
-            int opecout = 0;
+            int lastOperation = 0;
 
             if (i != _tacheId)
             {
                 // Last operation index; an empty operation list gives -1 and skips the inner loop.
-                opecout = MissionScript.Instance.MissionTaches[i].m_TacheOperation.Count - 1;
+                lastOperation = MissionScript.Instance.MissionTaches[i].m_TacheOperation.Count - 1;
             }
             else
             {
-                opecout = _operationId;
+                lastOperation = _operationId;
             }
 
-            for (int j = 0; j <= opecout; j++)
+            for (int j = 0; j <= lastOperation; j++)
             {
                 foreach (VEVHActivity activity in MissionScript.Instance.MissionTaches[i].m_TacheOperation[j].m_OperationActivities)
                 {

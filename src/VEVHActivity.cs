@@ -145,10 +145,9 @@ public class VEVHActivity
         {
             // In challenge mode the next step comes from this activity's own indexes, not from
             // ActualOperation. Indexes {1,2,0} select MissionTaches[1].m_TacheOperation[2].
-            int[] _indexes = new int[] { 0, 0, 0 };
-            _indexes = MissionScript.Instance.GetAllActualIndex(this);
-            VEVHOperation _opreationChlg = MissionScript.Instance.MissionTaches[_indexes[0]].m_TacheOperation[_indexes[1]];
-            m_stepContent.EndingStep( _opreationChlg.NextActivity );
+            int[] _indexes = MissionScript.Instance.GetAllActualIndex(this);
+            VEVHOperation _operationChlg = MissionScript.Instance.MissionTaches[_indexes[0]].m_TacheOperation[_indexes[1]];
+            m_stepContent.EndingStep( _operationChlg.NextActivity );
         }
 
         MissionScript.Instance.SetLastActivity(this);

@@ -160,11 +160,10 @@ public class VEVHOperation
         { 
             // Challenge mode finds the task through the first activity's indexes, which requires
             // at least one activity.
-            int[] _indexes = new int[] { 0, 0, 0 };
-            _indexes = MissionScript.Instance.GetAllActualIndex(m_OperationActivities[0]);
-            VEVHTache _opreationChlg = MissionScript.Instance.MissionTaches[_indexes[0]];
+            int[] _indexes = MissionScript.Instance.GetAllActualIndex(m_OperationActivities[0]);
+            VEVHTache _tacheChlg = MissionScript.Instance.MissionTaches[_indexes[0]];
 
-            m_stepContent.EndingStep(_opreationChlg.NextOperation);
+            m_stepContent.EndingStep(_tacheChlg.NextOperation);
         }
 
         Debug.Log(m_operationName + " terminé");
