@@ -54,8 +54,8 @@ public class Managers : MonoBehaviour
 
 		DataManager.Init(dataConfig);
 
-		// -2 is SleepTimeout.SystemSetting, which leaves screen dimming to the device settings.
-		Screen.sleepTimeout = -2;
+		// Leaves screen dimming to the device settings.
+		Screen.sleepTimeout = SleepTimeout.SystemSetting;
 
 		// The tmp folder is cleared on every start. A failure is only logged, so startup
 		// continues.

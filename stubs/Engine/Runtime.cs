@@ -61,6 +61,11 @@ namespace UnityEngine
         internal static void Reset() { s_width = 1280; s_height = 720; fullScreen = false; sleepTimeout = 0; }
     }
 
+    public static class SleepTimeout
+    {
+        public const int SystemSetting = -2;
+    }
+
     public enum UserAuthorization { Microphone = 2 }
 
     public static class Application
